@@ -67,6 +67,7 @@ public class GameManager : MonoBehaviour
     public static bool firstMenu = true;
     public static bool haveMega = true;
     public static string scoreMessage = string.Empty;
+    public static string playername = string.Empty;
 
     /// <summary>
     /// Settings are read here rather than in Start so the sound volume is applied before any other
@@ -313,5 +314,6 @@ public class GameManager : MonoBehaviour
     }
     public void EarnAchievement(string id, float amount)
     {
+        Social.ReportProgress(id, amount, success => { });
     }
 }

@@ -40,8 +40,7 @@ public class Kongregate : MonoBehaviour
         userId = int.Parse(userInfoArray[0]);
         username = userInfoArray[1];
         gameAuthToken = userInfoArray[2];
-        // Sets a static field or property named "playername" on GameManager by reflection; no such
-        // member appears in GameManager, so this lookup would fail at run time.
+        // Sets GameManager's static playername by reflection.
         typeof(GameManager).InvokeMember("playername", BindingFlags.SetField | BindingFlags.SetProperty | BindingFlags.Static | BindingFlags.Public, null, null, new object[] { username });
         GameManager.userid = userId.ToString();
     }

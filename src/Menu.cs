@@ -45,8 +45,8 @@ public class Menu : MonoBehaviour
 	private List<GameCenterScore> allscores = new List<GameCenterScore>();
 	private bool scoresRetrieving;
 	private bool scoresRetrievingLocal;
-	private string[] scoreTypes = new string[]{"Classic", "Resources", "Silos", "Instant Death"};
-	private string[] scoreLaddersGC = new string[]{"vgscore", "vgscore_resources", "vgscore_limited", "vgscore_instantdeath"};
+	private string[] scoreTypes = new string[]{"Classic", "Silos", "Resources", "Instant Death"};
+	private string[] scoreLaddersGC = new string[]{"vgscore", "vgscore_limited", "vgscore_resources", "vgscore_instantdeath"};
 
 	private int scoreID;
 	private int scorePageNum = 1;
@@ -1014,6 +1014,7 @@ public class Menu : MonoBehaviour
 							GameManager.firstAsteroids = true;
 							GameManager.firstMoon = true;
 							GameManager.firstChallenge = true;
+							GameManager.firstUpgrade = true;
 							
 							GameManager.inst.saveFirsts();
 							
@@ -1077,7 +1078,7 @@ public class Menu : MonoBehaviour
 						GUI.Label(new Rect(scorePadding[0] + x,y,40,30),string.Format("{0:00}. ",(i+1)+((scorePageNum-1)*24)),"Menu_Center");
 						
 						// The player's own entry is marked with "**".
-						if(GameManager.userid == scoreList[i].ID)
+						if(GameManager.userid == scoreList[i].id)
 						{
 							GUI.Label(new Rect(scorePadding[1] + x, y, 160,30),string.Format("** {0}",scoreList[i].name),"Menu_Left");
 						}
