@@ -1157,7 +1157,7 @@ public class LevelManager : MonoBehaviour
 
 	public virtual bool canClick ()
 	{
-		return true;
+		return Time.time > clickTime;
 	}
 
 	private void setGuiAlpha (float a)

@@ -18,6 +18,16 @@ public static class Program
     /// <summary>Starts the game as Unity's player would and plays the commands until quit or the end of the input.</summary>
     public static void Run(TextReader input)
     {
+        Start();
+        string line;
+        while (!Engine.Ended && (line = input.ReadLine()) != null)
+            Command(line.Trim());
+        Engine.Quit();
+    }
+
+    /// <summary>Unity's player at launch: the scenes filed and the first one loaded.</summary>
+    public static void Start()
+    {
         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
         // Unity's player opens at the size and window mode that the last run saved.
@@ -25,10 +35,6 @@ public static class Program
             PlayerPrefs.GetInt("Screenmanager Resolution Height", Screen.height), PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 0) == 1);
         Scenes.Register();
         Engine.LoadScene(Scenes.First);
-        string line;
-        while (!Engine.Ended && (line = input.ReadLine()) != null)
-            Command(line.Trim());
-        Engine.Quit();
     }
 
     static void Frames(int n)
@@ -36,7 +42,8 @@ public static class Program
         for (int i = 0; i < n && !Engine.Ended; i++) Engine.Frame();
     }
 
-    static void Command(string line)
+    /// <summary>One typed command (see README.md).</summary>
+    public static void Command(string line)
     {
         var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0 || parts[0].StartsWith("#")) return;

@@ -87,7 +87,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
+        float level = 1f;
+        public float pitch = 1f;
+        public float volume { get => level; set => level = Mathf.Clamp01(value); }
         public bool mute, loop;
         [NonSerialized] public float time;
         [NonSerialized] bool playing;
