@@ -760,10 +760,10 @@ public class Menu : MonoBehaviour
 					if(canClick)
 					{
 						ClickSound.Play();
-						// The first leaderboard mode is requested at the same time as the page
-						// fade starts. The scores page shows the retrieving message until the
-						// request ends.
-						StartCoroutine(GetHighScores(0));
+						// The ladder named on the mode button is requested at the same time as
+						// the page fade starts. The scores page shows the retrieving message until
+						// the request ends.
+						StartCoroutine(GetHighScores(scoreID));
 						StartCoroutine(goPage("scores"));
 					}
 				}
