@@ -289,6 +289,7 @@ public class GameManager : MonoBehaviour
         PlayerPrefs.DeleteKey("saveStateLauncherHS");
         PlayerPrefs.DeleteKey("saveStateAsteroids");
         PlayerPrefs.DeleteKey("saveStateRockets");
+        PlayerPrefs.DeleteKey("saveStateLasers");
         PlayerPrefs.DeleteKey("saveStateSatellite");
         PlayerPrefs.DeleteKey("saveStateUFO");
         PlayerPrefs.DeleteKey("saveStateShuttle");

@@ -1906,6 +1906,8 @@ public class LevelManager : MonoBehaviour
 			GameManager.totalTime = UnityScript.Lang.UnityBuiltins.parseFloat (spl [39]);
 			challengeModeNum = UnityScript.Lang.UnityBuiltins.parseInt (spl [40]);
 			GameManager.opt_gamemode = (GameModes)UnityScript.Lang.UnityBuiltins.parseInt (spl [41]);
+			if (GameManager.opt_gamemode == GameModes.LimitedTowers)
+				launchPadSpots = 4;
 			// The save was taken after the last asteroid of a wave had spawned, so the wave change
 			// is started again here. Otherwise the next wave would never begin.
 			if (num_asteroids_countdown == 0)
