@@ -229,7 +229,7 @@ public class LevelManager : MonoBehaviour
 		iTween.ValueTo(gameObject, iTween.Hash("from", zoomOutAmount, "to", zoomInAmount, "time", 2f, "onComplete", "endZoom", "onUpdate", "UpdateCamera", "easetype", "easeInOutCubic"));
 		hitArea = 3f;
 		topY = 70;
-		startCamZoom = Cam.orthographicSize;
+		startCamZoom = zoomInAmount;
 		tempName = (string)UnityScript.Lang.UnityRuntimeServices.GetProperty((object)typeof(GameManager), "playername");
 		if (GameManager.savedGame) {
 			loadGameState ();

@@ -51,7 +51,7 @@ public static class Scenes
     static Camera MainCamera()
     {
         var g = Obj("Main Camera", null, 0, 100, 0, "MainCamera");
-        g.transform.localRotation = Quaternion.Euler(90, 0, 0);
+        g.transform.localRotation = Quaternion.Euler(90, 180, 0);
         return Add<Camera>(g, c => c.orthographicSize = 58);
     }
 
@@ -187,10 +187,10 @@ public static class Scenes
         crafts = new[] { ("UFO", false), ("Satellite", true), ("Shuttle", true) }.Select(c =>
         {
             var root = Obj(c.Item1);
-            var craft = Obj(c.Item1, root.transform, 130, 0, 0, "Pickup", PickupLayer);
+            var craft = Obj(c.Item1, root.transform, 78, 0, 0, "Pickup", PickupLayer);
             var glow = Obj("Glow", craft.transform);
-            Shape(craft, 2);
-            Sphere(craft, 2.5f);
+            Shape(craft, 21);
+            Sphere(craft, 2);
             Source(craft, Clip(c.Item1.ToLowerInvariant() + "_hum", 2)).loop = true;
             Add<RenderBoundCheck>(craft);
             Add<Pickup>(craft, p =>
@@ -263,10 +263,10 @@ public static class Scenes
         var hitGlow = Obj("PlanetHitGlow", planet.transform);
 
         var orbit = Obj("MoonOrbit");
-        var moon = Obj("Moon", orbit.transform, 0, 0, 32);
+        var moon = Obj("Moon", orbit.transform, 0, 0, 22);
         Shape(moon, 3);
         var moonCollider = Obj("MoonCollider", moon.transform, 0, 0, 0, "Moon");
-        Sphere(moonCollider, 3);
+        Sphere(moonCollider, 2);
 
         var spawnPivot = Obj("SpawnPivot");
         var spawn = Obj("SpawnPoint", spawnPivot.transform, 0, 0, 140);

@@ -38,7 +38,8 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
+        /// <summary>Kept of unit length, as the engine keeps it.</summary>
+        public Quaternion localRotation { get => lr; set => lr = value.Normalized(); }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
         public Vector3 position
@@ -49,10 +50,10 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentT == null ? lr : parentT.rotation * lr;
-            set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -66,7 +67,7 @@ namespace UnityEngine
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 t) => position += rotation * t;
         /// <summary>Turns by Euler degrees about the object's own axes.</summary>
-        public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
+        public void Rotate(Vector3 euler) => localRotation = lr * Quaternion.Euler(euler);
         public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position, Vector3.up);
         public void LookAt(Transform target) => LookAt(target.position);
 
