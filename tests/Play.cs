@@ -27,6 +27,7 @@ public sealed class Play : IDisposable
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
         Environment.SetEnvironmentVariable("http_proxy", null);
+        Engine.Reset();
         if (scoreServer)
         {
             server = ScoreServer.Start(0);

@@ -45,7 +45,7 @@ public class SaveTests
         Assert.Equal("_Title", Application.loadedLevelName);
         Assert.StartsWith("1.1|", play.Pref("saveState"));
         Assert.Contains("|Launcher_01|", play.Pref("saveStateLaunchers"));
-        Assert.Contains("9|1|0=", play.Pref("saveStateLauncherHS"));
+        Assert.Contains("4|1|0=", play.Pref("saveStateLauncherHS")); // the top pad is pad 4 under the level camera
         var asteroids = play.Pref("saveStateAsteroids").Split('=', StringSplitOptions.RemoveEmptyEntries).Select(a => a.Split('|')[3]).ToArray();
         Assert.Contains("A_441", asteroids);
         Assert.Equal("A_441", play.Pref("saveStateRockets").Split('|')[3]);
@@ -60,7 +60,7 @@ public class SaveTests
         Assert.Contains(look, l => l.StartsWith("object Launcher_01 tag=Launcher"));
         foreach (var a in asteroids) Assert.Contains(look, l => l.StartsWith("object " + a + " tag=Asteroid"));
         Assert.Equal("A_441", level.rockets.Single().myTarget.name);
-        Assert.True(level.launcherHS[9].amUsed);
+        Assert.True(level.launcherHS[4].amUsed);
         Assert.All(SaveKeys, k => Assert.False(PlayerPrefs.HasKey(k), k + " left after loading"));
         play.Do("wait 1");
         Assert.True(level.gameStart);
@@ -257,7 +257,7 @@ public class SaveTests
         using var play = Saved(("totalAsteroids", "99"));
         play.Do("press Play", "wait 1.5", "press Classic Mode", "wait 4");
         play.FirstSilo();
-        play.Do("wait 10");
+        play.Do("wait 6"); // A_441 comes from below, far enough out for the top silo's rocket to reach it
         var printed = play.Do("click " + play.ScreenPoint("A_441"), "wait 2");
         Assert.Equal(100, GameManager.totalAsteroids);
         Assert.Contains("Social.ReportProgress vg515274 100: nobody is signed in", printed);
