@@ -15,10 +15,11 @@ public class ShopTests
         return play;
     }
 
-    /// <summary>The shop button; the first time its help shows, and closing the help opens the shop.</summary>
+    /// <summary>The shop button; the first time its help shows, and closing the help opens the shop. The click moves
+    /// the mouse and the view follows it, so the button can slide from under it: the player then clicks it again.</summary>
     static void OpenShop(Play play)
     {
-        play.Do("press buttonShopIcon", "wait 0.6");
+        for (int i = 0; i < 3 && L.shopPosX <= -310 && !L.helpPause; i++) play.Do("press buttonShopIcon", "wait 0.6");
         if (play.Shows("help_shop")) play.Do("press empty");
         play.Do("wait 1");
     }
@@ -235,16 +236,23 @@ public class ShopTests
         return root.Find(name).gameObject;
     }
 
-    /// <summary>Waits until the craft has flown into view (it starts out of view).</summary>
-    static void InView(Play play, GameObject craft)
+    static bool OnScreen(GameObject craft)
     {
-        var r = craft.GetComponent<Renderer>();
-        do play.Do("wait 0.5"); while (craft && !r.isVisible && Time.time < 200);
+        var p = Camera.main.WorldToScreenPoint(craft.transform.position);
+        return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
     }
 
+    /// <summary>Waits until the craft's screen point has flown onto the screen (it starts just outside the view).</summary>
+    static void InView(Play play, GameObject craft)
+    {
+        do play.Do("wait 0.5"); while (craft && !OnScreen(craft) && craft.transform.localPosition.x > 27);
+    }
+
+    /// <summary>Shoots the craft once it is on the screen and the silo has reloaded (2.4 s after it is placed or fires).</summary>
     static void ShootWhenInView(Play play, GameObject craft)
     {
-        InView(play, craft);
+        var silo = GameObject.Find("Launcher_01").GetComponent<Launcher>();
+        do InView(play, craft); while (!silo.canLaunch || !OnScreen(craft));
         play.Do("click " + At(craft.transform.position), "wait 6");
     }
 
@@ -284,15 +292,34 @@ public class ShopTests
     [Fact]
     public void CraftStaysWhileItFliesInToWait()
     {
-        using var play = Level();
+        // A wave with no asteroids and no craft of its own, so only its flight can end this UFO.
+        using var play = new Play();
+        play.NewGame();
+        L.wave_Asteroids[0] = L.wave_Specials[0] = 0;
+        play.FirstSilo();
+        play.Do("wait 1.5");
         GameManager.firstUFO = false;
         var ufo = Craft(0, "UFO");
-        InView(play, ufo);
-        float x = ufo.transform.localPosition.x;
-        play.Do("wait 15");
-        // It flies in to x 27, waits 10 s there and only then flies out of view.
+        // It flies in to x 27, waits 10 s there, then flies out of view and is gone.
+        float x = 78, end = Time.time + 60;
+        while (ufo && ufo.transform.localPosition.x > 27 && Time.time < end)
+        {
+            Assert.True(ufo.transform.localPosition.x <= x);
+            x = ufo.transform.localPosition.x;
+            play.Do("wait 1");
+        }
         Assert.True(ufo, "the UFO was gone before it had flown in");
-        Assert.True(ufo.transform.localPosition.x < x - 15);
+        Assert.True(OnScreen(ufo));
+        x = ufo.transform.localPosition.x;
+        Assert.True(x <= 27);
+        play.Do("wait 9");
+        Assert.True(ufo, "the UFO was gone while it waited");
+        Assert.Equal(x, ufo.transform.localPosition.x);
+        play.Do("wait 3");
+        Assert.True(ufo.transform.localPosition.x > x);
+        end = Time.time + 60;
+        while (ufo && Time.time < end) play.Do("wait 1");
+        Assert.False(ufo, "the UFO stayed after flying out");
     }
 
     // Job 18
