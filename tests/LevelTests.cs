@@ -69,7 +69,7 @@ public class LevelTests
     {
         using var p = Level();
         p.Do("wait 2");
-        var rock = Rock(2, 40, 30);
+        var rock = Rock(2, -40, -30);
         p.Do("wait 0.3");
         float res = L.resources, cap = L.wave_ResourceCap[0];
         Click(p, rock.transform.position);
@@ -112,9 +112,12 @@ public class LevelTests
         Assert.NotEmpty(L.asteroidsC);
         Assert.All(L.asteroidsC, a => Assert.InRange(a.transform.position.z, 25, 45));
         int score = GameManager.lastScore;
+        Func<int> crafts = () => GameManager.lastUFOs + GameManager.lastSatellites + GameManager.lastShuttles;
+        int shot = crafts();
         Defend(p, 60, () => L.showBigMessagePause);
         Assert.True(p.Shows("Congratulations - 5000 Bonus Score!"));
-        Assert.Equal(score + 10 * 100 + 5000, GameManager.lastScore);
+        // A rocket may hit a bonus craft on its way (500 each).
+        Assert.Equal(score + 10 * 100 + 500 * (crafts() - shot) + 5000, GameManager.lastScore);
         p.Do("wait 3.1");
         Assert.True(p.Shows("Wave 2 Commencing..."));
         Assert.Equal(8, L.num_asteroids_to_kill);
@@ -131,8 +134,8 @@ public class LevelTests
     public void AnAsteroidOnThePlanetKillsPopulationShakesAndLeavesRubbleOnTheNearestPad()
     {
         using var p = Level();
-        var pad = Pad(0, -15);
-        Rock(1, 0, -40);
+        var pad = Pad(0, 15);
+        Rock(1, 0, 40);
         int pop = L.population;
         Assert.Equal(0, Camera.main.transform.position.x);
         Until(p, () => L.num_hits == 1);
@@ -156,8 +159,8 @@ public class LevelTests
     public void ClickingARubblePadClearsItFor250Resources()
     {
         using var p = Level();
-        var pad = Pad(0, -15);
-        Rock(1, 0, -40);
+        var pad = Pad(0, 15);
+        Rock(1, 0, 40);
         Until(p, () => pad.myRubble.activeSelf);
         L.resources = 300;
         Click(p, pad.transform.position);
@@ -241,16 +244,16 @@ public class LevelTests
         using var p = Level();
         var top = Silo;
         L.resources = 50;
-        Click(p, Pad(0, -15).transform.position);
-        Assert.False(Pad(0, -15).myLauncherScript);
+        Click(p, Pad(0, 15).transform.position);
+        Assert.False(Pad(0, 15).myLauncherScript);
         L.resources = 100;
         p.Do("wait 1");
         float res = L.resources;
-        Click(p, Pad(0, -15).transform.position);
+        Click(p, Pad(0, 15).transform.position);
         Assert.InRange(L.resources, res - 100, res - 99);
-        var bottom = Pad(0, -15).myLauncherScript;
+        var bottom = Pad(0, 15).myLauncherScript;
         Assert.True(bottom);
-        var rock = Rock(1, 10, -45);
+        var rock = Rock(1, -10, 45);
         p.Do("wait 0.3");
         Click(p, rock.transform.position);
         Assert.Equal(0, GameManager.lastShots);
@@ -259,15 +262,15 @@ public class LevelTests
         Assert.False(bottom.canLaunch);
         Click(p, rock.transform.position);
         Assert.Equal(1, GameManager.lastShots);
-        Assert.True(L.rockets.Single().transform.position.z > 0);
+        Assert.True(L.rockets.Single().transform.position.z < 0);
         Click(p, rock.transform.position);
         Assert.Equal(1, GameManager.lastShots);
         Until(p, () => top.canLaunch && bottom.canLaunch);
-        rock = Rock(1, -10, -45);
+        rock = Rock(1, 10, 45);
         p.Do("wait 0.3");
         Click(p, rock.transform.position);
         Assert.Equal(2, GameManager.lastShots);
-        Assert.True(L.rockets.Single(r => r && r.myTarget == rock.transform).transform.position.z < 0);
+        Assert.True(L.rockets.Single(r => r && r.myTarget == rock.transform).transform.position.z > 0);
         Assert.False(bottom.canLaunch);
         Assert.True(top.canLaunch);
     }
@@ -280,7 +283,7 @@ public class LevelTests
             var silo = Silo;
             var pad = silo.myHotSpot;
             int pop = L.population;
-            Rock(1, 0, 40);
+            Rock(1, 0, -40);
             Until(p, () => !silo);
             Assert.True(p.Shows("Missile Silo Destroyed"));
             Assert.True(pad.myRubble.activeSelf);
@@ -296,8 +299,11 @@ public class LevelTests
             Assert.True(pad.myRubble.activeSelf);
             Assert.Equal(249, L.resources);
             L.resources = 100;
+            Until(p, () => L.moonCollider.position.magnitude > 20, 25);
             var m = L.moonCollider.position;
-            var rock = Rock(2, m.x * 1.25f, m.z * 1.25f);
+            p.Do("wait 0.1");
+            m = L.moonCollider.position * 6 - m * 5;
+            var rock = Rock(2, m.x * 1.3f, m.z * 1.3f);
             float res = L.resources, cap = L.wave_ResourceCap[0];
             Until(p, () => !rock);
             var msg = p.Look().Single(l => l.EndsWith("style=BigMessage rect=312 497 400 40 enabled"));
@@ -311,7 +317,7 @@ public class LevelTests
         using (var p = Level("Instant Death"))
         {
             Assert.Equal(1, L.population);
-            Rock(1, 0, -40);
+            Rock(1, 0, 40);
             Until(p, () => L.gameOver);
             Assert.Equal(0, L.population);
             var look = p.Look();
