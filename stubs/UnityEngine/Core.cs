@@ -81,8 +81,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public T GetComponentInChildren<T>() where T : Component
-            => GetComponent<T>() ?? transform.children.Select(t => t.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
 
         public bool CompareTag(string t) => tag == t;
         public Renderer renderer => GetComponent<Renderer>();
@@ -158,7 +156,6 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
         public bool useGUILayout = true;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.routines.ForEach(c => { if (c.owner == this) c.done = true; });
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -226,7 +223,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e)
         {

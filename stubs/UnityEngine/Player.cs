@@ -67,7 +67,7 @@ namespace UnityEngine
         public static bool showCursor = true;
         /// <summary>The display's modes: some inside 1024x600 to 1920x1200, some outside.</summary>
         public static Resolution[] resolutions => new[] { (800, 600), (1024, 576), (1024, 768), (1280, 720), (1280, 800), (1600, 900), (1920, 1080), (2560, 1440) }
-            .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = 60 }).ToArray();
+            .Select(r => new Resolution { width = r.Item1, height = r.Item2 }).ToArray();
         internal static void Reset() { width = 1024; height = 768; fullScreen = false; showCursor = true; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }

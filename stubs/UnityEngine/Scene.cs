@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp = Vector3.zero, ls = Vector3.one;
         internal Quaternion lr = Quaternion.identity;
@@ -18,9 +18,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         /// <summary>Keeps the world position, rotation and scale when worldStays.</summary>
         public void SetParent(Transform p, bool worldStays)
@@ -191,7 +188,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger = true;
         internal virtual Vector3 Center => transform.position;
         internal virtual float Radius => 0f;
     }
@@ -263,6 +259,5 @@ namespace UnityEngine
     public class GUITexture : Behaviour
     {
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Texture texture;
     }
 }
