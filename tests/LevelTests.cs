@@ -7,22 +7,10 @@ public class LevelTests
 {
     static LevelManager L => LevelManager.instance;
 
-    static Play Level(string mode = "Classic Mode")
-    {
-        var p = new Play();
-        p.NewGame(mode);
-        p.FirstSilo();
-        return p;
-    }
-
     static Asteroid Rock(int size, float x, float z) =>
         ((Transform)UnityEngine.Object.Instantiate(L.asteroid[size - 1], new Vector3(x, 0, z), Quaternion.identity)).GetComponent<Asteroid>();
 
-    static void Click(Play p, Vector3 w)
-    {
-        var s = Camera.main.WorldToScreenPoint(w);
-        p.Do($"click {s.x:0} {Screen.height - s.y:0}");
-    }
+    static void Click(Play p, Vector3 w) => p.Do("click " + Play.At(w));
 
     static Launcher Silo => L.launcherHS.Select(h => h.myLauncherScript).First(l => l);
     static HotSpotTrigger Pad(float x, float z) => L.launcherHS.OrderBy(h => Vector3.Distance(h.transform.position, new Vector3(x, 0, z))).First();
@@ -67,7 +55,7 @@ public class LevelTests
     [Fact]
     public void ClickingAnAsteroidFiresTheReadySiloWhoseRocketSplitsIt()
     {
-        using var p = Level();
+        using var p = Play.Level();
         p.Do("wait 2");
         var rock = Rock(2, -40, -30);
         p.Do("wait 0.3");
@@ -94,7 +82,7 @@ public class LevelTests
     [Fact]
     public void WaveOneRunsIntoAChallengeStageWhoseClearPaysTheBonusThenWaveTwo()
     {
-        using var p = Level();
+        using var p = Play.Level();
         var look = p.Look();
         Assert.Contains("gui Label \"Wave 1/30\" style=game_heading rect=0 104 1024 32 enabled", look);
         Assert.Contains("gui Texture \"wave_mid\" style= rect=334 105 356 26 enabled", look);
@@ -133,7 +121,7 @@ public class LevelTests
     [Fact]
     public void AnAsteroidOnThePlanetKillsPopulationShakesAndLeavesRubbleOnTheNearestPad()
     {
-        using var p = Level();
+        using var p = Play.Level();
         var pad = Pad(0, 15);
         Rock(1, 0, 40);
         int pop = L.population;
@@ -158,7 +146,7 @@ public class LevelTests
     [Fact]
     public void ClickingARubblePadClearsItFor250Resources()
     {
-        using var p = Level();
+        using var p = Play.Level();
         var pad = Pad(0, 15);
         Rock(1, 0, 40);
         Until(p, () => pad.myRubble.activeSelf);
@@ -175,7 +163,7 @@ public class LevelTests
     [Fact]
     public void ClickingASiloOpensItsPanelWhereUpgradeAndYesRaiseItsLevel()
     {
-        using var p = Level();
+        using var p = Play.Level();
         var silo = Silo;
         L.resources = 500;
         Click(p, silo.transform.position);
@@ -202,7 +190,7 @@ public class LevelTests
     [Fact]
     public void RocketKillsScoreAndPayTheSizeExceptInLtdResourcesAndBigRocksTakeTwoHitsAndSplit()
     {
-        using (var p = Level())
+        using (var p = Play.Level())
         {
             var big = Rock(3, 50, 35);
             Until(p, () => Silo.canLaunch);
@@ -221,7 +209,7 @@ public class LevelTests
             p.Do("wait 0.2");
             Assert.Equal(2, L.asteroids.Count(a => a && a.size == 2 && Vector3.Distance(a.transform.position, big.transform.position) < 12));
         }
-        using (var p = Level("Ltd. Resources"))
+        using (var p = Play.Level("Ltd. Resources"))
         {
             Assert.Equal(4900, L.resources);
             var rock = Rock(1, -50, 35);
@@ -241,7 +229,7 @@ public class LevelTests
     [Fact]
     public void ASiloNeeds100AndAShotComesFromTheNearestReadySiloCountedOnlyWhenOneIsReady()
     {
-        using var p = Level();
+        using var p = Play.Level();
         var top = Silo;
         L.resources = 50;
         Click(p, Pad(0, 15).transform.position);
@@ -278,7 +266,7 @@ public class LevelTests
     [Fact]
     public void ASiloHitDestroysItTheMoonCostsResourcesAndNoPopulationLeftIsGameOver()
     {
-        using (var p = Level())
+        using (var p = Play.Level())
         {
             var silo = Silo;
             var pad = silo.myHotSpot;
@@ -314,7 +302,7 @@ public class LevelTests
             Assert.Equal(1, L.num_hits);
             Assert.True(L.population >= pop);
         }
-        using (var p = Level("Instant Death"))
+        using (var p = Play.Level("Instant Death"))
         {
             Assert.Equal(1, L.population);
             Rock(1, 0, 40);
@@ -330,7 +318,7 @@ public class LevelTests
     [Fact]
     public void UpgradesGiveMediumThenHomingThenTwoRocketsForTheirCostsUpToTheTopAndSaySoWhenShort()
     {
-        using var p = Level("Ltd. Resources");
+        using var p = Play.Level("Ltd. Resources");
         var silo = Silo;
         L.resources = 149;
         Click(p, silo.transform.position);
@@ -392,7 +380,7 @@ public class LevelTests
     [Fact]
     public void AfterWave29ThePlanetIsSaved()
     {
-        using var p = Level();
+        using var p = Play.Level();
         L.wave = 29;
         L.num_asteroids_countdown = L.num_asteroids_to_kill = 1;
         Until(p, () => L.num_asteroids_countdown == 0);

@@ -91,6 +91,22 @@ public sealed class Play : IDisposable
         if (Shows("help_asteroids")) Do("click 512 384", "wait 0.5");
     }
 
+    /// <summary>A new Classic (or the named mode's) game with its first silo placed.</summary>
+    public static Play Level(string mode = "Classic Mode")
+    {
+        var play = new Play();
+        play.NewGame(mode);
+        play.FirstSilo();
+        return play;
+    }
+
+    /// <summary>Where a click hits a point of the world, in GUI pixels.</summary>
+    public static string At(Vector3 world)
+    {
+        var p = Camera.main.WorldToScreenPoint(world);
+        return $"{p.x:0} {Screen.height - p.y:0}";
+    }
+
     public void Dispose()
     {
         Console.SetOut(console);

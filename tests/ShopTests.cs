@@ -7,14 +7,6 @@ public class ShopTests
 {
     static LevelManager L => LevelManager.instance;
 
-    static Play Level(string mode = "Classic Mode")
-    {
-        var play = new Play();
-        play.NewGame(mode);
-        play.FirstSilo();
-        return play;
-    }
-
     /// <summary>The shop button; the first time its help shows, and closing the help opens the shop. The click moves
     /// the mouse and the view follows it, so the button can slide from under it: the player then clicks it again.</summary>
     static void OpenShop(Play play)
@@ -37,13 +29,6 @@ public class ShopTests
         return spent;
     }
 
-    /// <summary>Where a click hits that object, in GUI pixels.</summary>
-    static string At(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return $"{p.x:0} {Screen.height - p.y:0}";
-    }
-
     static Transform Spawn(int prefab, Vector3 at) => (Transform)Object.Instantiate(L.asteroid[prefab], at, Quaternion.identity);
 
     /// <summary>A point that far from the planet's centre on the side away from the first silo.</summary>
@@ -55,7 +40,7 @@ public class ShopTests
     [Fact]
     public void ShopBuysAndSellsIconsWhileTheGameIsFrozen()
     {
-        using var play = Level();
+        using var play = Play.Level();
         OpenShop(play);
         Assert.True(L.shopOpen);
         Assert.Equal(0f, Time.timeScale);
@@ -82,7 +67,7 @@ public class ShopTests
     [Fact]
     public void BuyingFillsTheFirstFreeSlotAndIsRefusedWhenAllFiveAreFull()
     {
-        using var play = Level();
+        using var play = Play.Level();
         OpenShop(play);
         L.resources = 40;
         play.Do("wait 0.1");
@@ -105,7 +90,7 @@ public class ShopTests
     [Fact]
     public void SellingPaysHalfOnlyAfterYesAndIsNotOfferedInLtdResources()
     {
-        using (var play = Level())
+        using (var play = Play.Level())
         {
             L.resources = 500;
             Buy(play, "150");
@@ -124,7 +109,7 @@ public class ShopTests
             Assert.False(L.shieldIcon[0]);
             Assert.Equal(0, L.numShopItems[2]);
         }
-        using (var play = Level("Ltd. Resources"))
+        using (var play = Play.Level("Ltd. Resources"))
         {
             Assert.Equal(50f, Buy(play, "50"));
             OpenShop(play);
@@ -137,7 +122,7 @@ public class ShopTests
     [Fact]
     public void ShopFreezesTheGameAndClosingRestoresTheChosenSpeed()
     {
-        using var play = Level();
+        using var play = Play.Level();
         play.Do("wait 3");
         OpenShop(play);
         var rock = L.asteroids.First(a => a).transform;
@@ -157,7 +142,7 @@ public class ShopTests
     [Fact]
     public void IconsTurnOnTheShieldAndArmANuke()
     {
-        using var play = Level();
+        using var play = Play.Level();
         L.resources = 500;
         Buy(play, "100");
         Buy(play, "50");
@@ -173,7 +158,7 @@ public class ShopTests
     [Fact]
     public void ShieldGrowsShrinksHalfAHitAndGoesOffAtFourAndAHalf()
     {
-        using var play = Level();
+        using var play = Play.Level();
         L.resources = 500;
         Buy(play, "100");
         play.Do("click " + play.ScreenPoint("0"), "wait 1");
@@ -191,7 +176,7 @@ public class ShopTests
     [Fact]
     public void NukeWaveLaserShotAndUberRingDestroyAsteroids()
     {
-        using var play = Level();
+        using var play = Play.Level();
         L.resources = 1000;
         Buy(play, "50");
         Buy(play, "150");
@@ -200,7 +185,7 @@ public class ShopTests
         play.Do("click " + play.ScreenPoint("0"), "wait 2.5");
         var near = new[] { Spawn(0, new Vector3(40, 0, 0)), Spawn(0, new Vector3(40, 0, 10)), Spawn(0, new Vector3(48, 0, -6)) };
         play.Do("wait 0.3");
-        play.Do("click " + At(near[0].position), "wait 0.1");
+        play.Do("click " + Play.At(near[0].position), "wait 0.1");
         Assert.False(L.nukeArmed);
         Assert.Contains(L.rockets, r => r && r.myType == "Nuke");
         play.Do("wait 2");
@@ -211,7 +196,7 @@ public class ShopTests
         Assert.True(L.laserArmed && play.Shows("Laser Spike Armed"));
         var rock = Spawn(0, new Vector3(-40, 0, 0));
         play.Do("wait 1");
-        play.Do("click " + At(rock.position), "wait 0.1");
+        play.Do("click " + Play.At(rock.position), "wait 0.1");
         Assert.False(L.laserArmed);
         Assert.Single(L.lasers, l => l);
         play.Do("wait 2");
@@ -253,13 +238,13 @@ public class ShopTests
     {
         var silo = GameObject.Find("Launcher_01").GetComponent<Launcher>();
         do InView(play, craft); while (!silo.canLaunch || !OnScreen(craft));
-        play.Do("click " + At(craft.transform.position), "wait 6");
+        play.Do("click " + Play.At(craft.transform.position), "wait 6");
     }
 
     [Fact]
     public void ShootingAUfoScores500AndGivesANukeIcon()
     {
-        using var play = Level();
+        using var play = Play.Level();
         GameManager.firstUFO = false;
         var ufo = Craft(0, "UFO");
         ShootWhenInView(play, ufo);
@@ -272,7 +257,7 @@ public class ShopTests
     [Fact]
     public void SatelliteAndShuttleGiveShieldAndLaserIconsAndAsteroidsDestroyCraft()
     {
-        using var play = Level();
+        using var play = Play.Level();
         GameManager.firstSatellite = GameManager.firstShuttle = false;
         ShootWhenInView(play, Craft(1, "Satellite"));
         ShootWhenInView(play, Craft(2, "Shuttle"));
@@ -369,7 +354,7 @@ public class ShopTests
     [Fact]
     public void EscapePausesAndResumes()
     {
-        using var play = Level();
+        using var play = Play.Level();
         play.Do("wait 3");
         var rock = L.asteroids.First(a => a).transform;
         play.Do("key Escape");
@@ -385,7 +370,7 @@ public class ShopTests
     [Fact]
     public void PauseStopsClicksAndBonusCraft()
     {
-        using var play = Level();
+        using var play = Play.Level();
         GameManager.firstUFO = false;
         var ufo = Craft(0, "UFO");
         play.Do("wait 2", "key Escape");
@@ -393,7 +378,7 @@ public class ShopTests
         var at = ufo.transform.localPosition;
         int shots = GameManager.lastShots;
         play.Do("wait 0.5");
-        play.Do("click " + At(rock.position), "wait 1");
+        play.Do("click " + Play.At(rock.position), "wait 1");
         Assert.Equal(shots, GameManager.lastShots);
         Assert.Equal(at, ufo.transform.localPosition);
     }
@@ -423,7 +408,7 @@ public class ShopTests
     [Fact]
     public void ShopSoundButtonSwitchesSoundForThisAndTheNextStart()
     {
-        using var play = Level();
+        using var play = Play.Level();
         OpenShop(play);
         play.Do("press sound on", "wait 0.1");
         Assert.Equal(0f, AudioListener.volume);
@@ -471,7 +456,7 @@ public class ShopTests
     [Fact]
     public void PlanetHitShakesTheCamera()
     {
-        using var play = Level();
+        using var play = Play.Level();
         play.Do("wait 2.5");
         var rest = Camera.main.transform.position;
         Spawn(0, Away(16));

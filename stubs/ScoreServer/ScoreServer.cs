@@ -17,7 +17,7 @@ namespace ScoreServerStub
         const int PageSize = 24;
         static readonly string[] ModeNames = { "Classic", "Ltd. Silos", "Ltd. Resources", "Instant Death", "Endless" };
 
-        class Row { public string Name; public int Score; public string UserId; public int Mode; public int Seq; }
+        class Row { public string Name; public int Score; public string UserId; public int Mode; public int Seq; public Dictionary<string, string> Fields; }
 
         readonly HttpListener listener = new HttpListener();
         readonly List<Row> rows = new List<Row>();
@@ -79,7 +79,7 @@ namespace ScoreServerStub
         {
             if (!TryInt(form, "score", out int score) || !TryInt(form, "mode", out int mode)) return "error: bad score";
             lock (gate)
-                rows.Add(new Row { Name = Get(form, "name"), Score = score, UserId = Get(form, "userid"), Mode = mode, Seq = rows.Count });
+                rows.Add(new Row { Name = Get(form, "name"), Score = score, UserId = Get(form, "userid"), Mode = mode, Seq = rows.Count, Fields = form });
             return "ok";
         }
 
