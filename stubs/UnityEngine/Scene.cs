@@ -39,6 +39,8 @@ namespace UnityEngine
         public Quaternion localRotation { get => lr; set => lr = value.Normalized(); }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
+        /// <summary>The largest world scale on any axis, as bounds and sphere colliders use it.</summary>
+        internal float MaxScale { get { var s = lossyScale; return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         public Vector3 position
         {
             get => parentT == null ? lp : parentT.TransformPoint(lp);
@@ -128,24 +130,19 @@ namespace UnityEngine
             }
         }
 
-        public bool isVisible
-        {
-            get
-            {
-                var cam = Camera.main;
-                if (!enabled || !go.activeInHierarchy || cam == null) return false;
-                var s = transform.lossyScale;
-                return cam.InView(transform.position, boundsRadius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))));
-            }
-        }
+        public bool isVisible => VisibleTo(Camera.main);
+
+        bool VisibleTo(Camera cam)
+            => enabled && go.activeInHierarchy && cam != null && cam.InView(transform.position, boundsRadius * transform.MaxScale);
 
         /// <summary>Sends OnBecameVisible and OnBecameInvisible where the state changed.</summary>
         internal static void UpdateVisibility()
         {
+            var cam = Camera.main;
             foreach (var r in Engine.Live<Renderer>().ToList())
             {
                 if (r.destroyed) continue;
-                bool v = r.isVisible;
+                bool v = r.VisibleTo(cam);
                 if (v == r.wasVisible) continue;
                 r.wasVisible = v;
                 r.go.SendMessage(v ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
@@ -197,10 +194,7 @@ namespace UnityEngine
         public float radius = 0.5f;
         public Vector3 center;
         internal override Vector3 Center => transform.TransformPoint(center);
-        internal override float Radius
-        {
-            get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
-        }
+        internal override float Radius => radius * transform.MaxScale;
     }
 
     public static class Physics
