@@ -438,6 +438,10 @@ public class LevelManager : MonoBehaviour
 					laser_temp.afterLoad (UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]), (fd ? fd.transform : null), UnityScript.Lang.UnityBuiltins.parseFloat (spl [4]), UnityScript.Lang.UnityBuiltins.parseFloat (spl [5]));
 				}
 			}
+			// The save was taken after the last asteroid of a wave had spawned, so the wave change
+			// is started again here. Otherwise the next wave would never begin.
+			if (num_asteroids_countdown == 0)
+				StartCoroutine (incrementWave ());
 		}
 		// The saved data is removed once it has been loaded, so a run can be resumed only once
 		// unless it is saved again.
@@ -684,7 +688,7 @@ public class LevelManager : MonoBehaviour
 			resources = resources - launch.cost;
 			num_launchers++;
 			hs.amUsed = true;
-			if (!gameStart) {
+			if (!gameStart && !GameManager.savedGame) {
 				gameStart = true;
 				StartCoroutine (incrementWave ());
 				if (GameManager.firstAsteroids)
@@ -804,7 +808,7 @@ public class LevelManager : MonoBehaviour
 			GameManager.firstUpgrade = false;
 		}
 		GameManager.inst.saveFirsts ();
-		clickTime = Time.time + 0.5f;
+		clickTime = Time.realtimeSinceStartup + 0.5f;
 		yield break;
 	}
 
@@ -888,7 +892,7 @@ public class LevelManager : MonoBehaviour
 			tapTime = Time.time + 3f;
 			GameManager.timesSavedPlanet++;
 			GameManager.inst.EarnAchievement ("ACHIEVEMENT_ID", 100f);
-			GameManager.inst.saveStats ();
+			GameManager.lastWaveNum = wave - 1;
 		}
 		yield break;
 	}
@@ -1043,7 +1047,7 @@ public class LevelManager : MonoBehaviour
 			if (shieldIcon [i] != null)
 				ab--;
 		if (ab == 0) {
-			clickTime = Time.time + 0.2f;
+			clickTime = Time.realtimeSinceStartup + 0.2f;
 			return;
 		}
 		SoundManager.playSound (0, 1);
@@ -1057,7 +1061,7 @@ public class LevelManager : MonoBehaviour
 			}
 		if (!(resources >= 100))
 			setFlags (false);
-		clickTime = Time.time + 0.2f;
+		clickTime = Time.realtimeSinceStartup + 0.2f;
 	}
 
 	/// <summary>
@@ -1071,7 +1075,7 @@ public class LevelManager : MonoBehaviour
 		if (!shopSell) {
 			shopSell = true;
 			shopSellID = id;
-			clickTime = Time.time + 0.2f;
+			clickTime = Time.realtimeSinceStartup + 0.2f;
 			return;
 		}
 		resources = resources + (costShopItems [id] / 2);
@@ -1091,7 +1095,7 @@ public class LevelManager : MonoBehaviour
 		shopSell = false;
 		if (!(resources < 100))
 			setFlags (true);
-		clickTime = Time.time + 0.2f;
+		clickTime = Time.realtimeSinceStartup + 0.2f;
 	}
 
 	public virtual void openUpgradePanel (Launcher l)
@@ -1157,7 +1161,7 @@ public class LevelManager : MonoBehaviour
 
 	public virtual bool canClick ()
 	{
-		return Time.time > clickTime;
+		return Time.realtimeSinceStartup > clickTime;
 	}
 
 	private void setGuiAlpha (float a)
@@ -1308,7 +1312,7 @@ public class LevelManager : MonoBehaviour
 			} else {
 				GUI.DrawTexture (new Rect (0, 0, 300, 300), upgradePaperBack);
 				GUI.Label (new Rect (235, 258, 100, 30), launcher_UpgradeCosts [upgradeLauncherScript.myLevel].ToString (), "ShopRedLeft");
-				if (!((launcher_UpgradeCosts [upgradeLauncherScript.myLevel]) < resources))
+				if (!((launcher_UpgradeCosts [upgradeLauncherScript.myLevel]) <= resources))
 					GUI.Label (new Rect (10, 50, 260, 200), "Sorry, you don't have enough resources to upgrade this tower!\n\nGo destroy more asteroids and come back later!", "buttonUpgradeMessage");else {
 					int y = (upgradeLauncherScript.myLevel) + 1;
 					if (y == 1)
@@ -1842,7 +1846,7 @@ public class LevelManager : MonoBehaviour
 			string kf = UnityEngine.PlayerPrefs.GetString ("saveState");
 			string[] spl = kf.Split ("|"[0]);
 			population = UnityScript.Lang.UnityBuiltins.parseInt (spl [1]);
-			nextPopulation = UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]);
+			nextPopulation = Time.time + UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]);
 			resources = UnityScript.Lang.UnityBuiltins.parseFloat (spl [3]);
 			wave = UnityScript.Lang.UnityBuiltins.parseInt (spl [4]);
 			gameTime = UnityScript.Lang.UnityBuiltins.parseFloat (spl [5]);
@@ -1908,10 +1912,6 @@ public class LevelManager : MonoBehaviour
 			GameManager.opt_gamemode = (GameModes)UnityScript.Lang.UnityBuiltins.parseInt (spl [41]);
 			if (GameManager.opt_gamemode == GameModes.LimitedTowers)
 				launchPadSpots = 4;
-			// The save was taken after the last asteroid of a wave had spawned, so the wave change
-			// is started again here. Otherwise the next wave would never begin.
-			if (num_asteroids_countdown == 0)
-				StartCoroutine (incrementWave ());
 		}
 	}
 
@@ -1934,7 +1934,7 @@ public class LevelManager : MonoBehaviour
 		// Old keys are cleared first. A list that is empty now is not written below, and a stale
 		// copy would otherwise be restored with it.
 		GameManager.inst.deleteSavedGameData ();
-		wls = string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", GameManager.version, population, nextPopulation, resources, wave, gameTime, launchPads, num_asteroids, num_asteroids_countdown, num_asteroids_to_kill);
+		wls = string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", GameManager.version, population, nextPopulation - Time.time, resources, wave, gameTime, launchPads, num_asteroids, num_asteroids_countdown, num_asteroids_to_kill);
 		wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", num_hits, num_launchers, asteroidCountdown, asteroidTimeStep, shield.transform.localScale.x, specialItemCountdown, !shield.active ? 0 : 1, GameManager.lastScore, wave_Specials [wave - 1], wave_ResourceCap [wave - 1]));
 		// One entry per icon slot, written as its tag or "null". Slots 0–4 are assumed to exist.
 		// The trailing 0 fills position 25, which the loader skips.

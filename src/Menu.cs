@@ -584,6 +584,8 @@ public class Menu : MonoBehaviour
 			GameManager.lastShots = 0;
 			GameManager.lastHits = 0;
 			GameManager.lastWaveNum = 0;
+			GameManager.lastTime = 0;
+			GameManager.lastShuttles = 0;
 			GameManager.savedGame = false;
 			// canClick is set back to true right away here, but showLoading hides every button
 			// from then on.

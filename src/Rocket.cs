@@ -135,8 +135,7 @@ public class Rocket : MonoBehaviour {
 						lastDist = myDist;
 						myFinalTarget = LevelManager.instance.asteroidsC[i].myT;
 					}
-				} else
-					LevelManager.instance.asteroidsC.RemoveAt(i);
+				}
 			}
 			if(myFinalTarget != null) {
 				myTarget = myFinalTarget;

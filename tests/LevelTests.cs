@@ -329,10 +329,11 @@ public class LevelTests
         p.Do("press empty", "wait 0.6");
         Assert.False(L.upgradeOpen);
         Assert.Equal(0, silo.myLevel);
-        L.resources = 4900;
+        L.resources = 150; // exactly the cost
         Upgrade(p, silo);
         Assert.Equal(1, silo.myLevel);
-        Assert.Equal(4750, L.resources);
+        Assert.Equal(0, L.resources);
+        L.resources = 4750;
         var rock = Rock(2, 50, 35);
         Until(p, () => silo.canLaunch);
         Click(p, rock.transform.position);

@@ -135,6 +135,22 @@ public class SaveTests
     }
 
     [Fact]
+    public void AResumeAfterAWavesLastSpawnLetsItsAsteroidsFlyBeforeTheChallenge()
+    {
+        // wave 4 saved after its last spawn with an asteroid alive; challenge stage 3 comes next
+        using var play = Saved(("saveState", State(4, 0, 0)), ("saveStateLauncherHS", Pads), ("saveStateLaunchers", TopSilo),
+            ("saveStateAsteroids", "0|-30|0|A_9|1|0|5="));
+        play.Do("press Resume Game", "wait 2");
+        var rock = GameObject.Find("A_9");
+        Assert.InRange(rock.transform.position.z, -28, -13);
+        Assert.False(LevelManager.instance.challengeMode);
+        play.Do("wait 4");
+        Assert.False(rock);
+        Assert.True(LevelManager.instance.challengeMode);
+        Assert.Contains(play.Look(), l => l.Contains("\"Challenge Stage 3 Commencing...\""));
+    }
+
+    [Fact]
     public void TheRunIsSavedOnlyMidRunAndOnlyForThisVersion()
     {
         using var play = new Play();
@@ -209,6 +225,10 @@ public class SaveTests
             Assert.Equal("_Title", Application.loadedLevelName);
             Assert.Equal(("2", "700", "700", "6"), (play.Pref("lastWaveNum"), play.Pref("lastScore"), play.Pref("bestScore"), play.Pref("totalWaves")));
             Assert.False(PlayerPrefs.HasKey("saveState"));
+            // the next game's figures start from 0, not from this run's time (100 s) and shuttles (2)
+            play.Do("press Play", "wait 1.5", "press Classic Mode", "wait 1.5");
+            Assert.InRange(GameManager.lastTime, 0, 2);
+            Assert.Equal(0, GameManager.lastShuttles);
         }
     }
 
@@ -218,13 +238,13 @@ public class SaveTests
         using var play = Saved(("saveState", State(29, 0, 12345)), ("saveStateLauncherHS", Pads), ("saveStateLaunchers", TopSilo));
         var printed = play.Do("press Resume Game", "wait 2");
         Assert.True(play.Shows("*** CONGRATULATIONS ***"));
-        Assert.Contains(play.Look(), l => l.StartsWith("gui Label \"") && l.Contains(" Score 12345\""));
+        Assert.True(play.Shows("New Best Score 12345"));
         Assert.True(play.Shows("No Game Center"));
         Assert.Null(Button(play, "Save Score"));
         Assert.Contains("Social.ReportProgress ACHIEVEMENT_ID 100: nobody is signed in", printed);
         play.Do("press Menu", "wait 2");
         Assert.Equal("_Title", Application.loadedLevelName);
-        Assert.Equal("1", play.Pref("timesSavedPlanet"));
+        Assert.Equal(("1", "29"), (play.Pref("timesSavedPlanet"), play.Pref("lastWaveNum")));
     }
 
     [Fact]

@@ -49,7 +49,10 @@ public class ShopTests
         play.Do("wait 0.1", "press 50", "wait 0.1");
         Assert.Equal(450f, L.resources);
         Assert.True(play.Shows("450") && play.Shows("x1"));
-        Assert.Equal("NukeIcon", L.shieldIcon[0].tag);
+        // The next buy in the same opening, once the 0.2 s debounce is over.
+        play.Do("wait 0.3", "press 100", "wait 0.1");
+        Assert.Equal(350f, L.resources);
+        Assert.Equal(new[] { "NukeIcon", "ShieldIcon" }, Slots().Take(2));
         play.Do("press speed x1", "wait 0.1");
         Assert.True(play.Shows("speed x2"));
         CloseShop(play);
@@ -62,6 +65,9 @@ public class ShopTests
         play.Do("press YES", "wait 0.1");
         Assert.Equal(before + 25, L.resources);
         Assert.False(L.shieldIcon[0]);
+        play.Do("wait 0.3", "press 50", "wait 0.1");
+        Assert.Equal(before - 25, L.resources);
+        Assert.Equal("NukeIcon", L.shieldIcon[0].tag);
     }
 
     [Fact]

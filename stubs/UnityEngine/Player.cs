@@ -20,6 +20,8 @@ namespace UnityEngine
         public static float smoothDeltaTime => deltaTime;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
+        /// <summary>The unscaled frame clock: frames run since the start at 1/60 s each, so runs repeat.</summary>
+        public static float realtimeSinceStartup => frameCount * Engine.FrameTime;
         internal static void Reset() { time = deltaTime = 0; timeScale = 1; frameCount = 0; }
         internal static void Advance()
         {
