@@ -103,6 +103,11 @@ public static class Scenes
         }
 
         // Rockets, all tagged Rocket; the medium and homing ones are reached through Resources.
+        // Rocket.doUpdate turns by Time.deltaTime * myRotSpeed of the angle left to its target and
+        // moves mySpeed a second, so beside its target a rocket circles at about mySpeed /
+        // (myRotSpeed * 1.6) units. Turning at half its speed, as the script's own 10 and 5 do,
+        // keeps that near 1.3 units, within the 1 to 3 at which a rocket and an asteroid touch, so
+        // a rocket hits a target near its silo as well as a far or moving one.
         GameObject Rocket(string name, string type, float speed, bool homing, GameObject wave = null)
         {
             var g = Obj(name, null, 0, 0, 0, "Rocket");
@@ -111,7 +116,7 @@ public static class Scenes
             var trail = Obj("Trail", g.transform);
             Add<Rocket>(g, r =>
             {
-                r.myT = g.transform; r.mySpeed = speed; r.myRotSpeed = 5; r.amHoming = homing; r.myType = type;
+                r.myT = g.transform; r.mySpeed = speed; r.myRotSpeed = speed / 2; r.amHoming = homing; r.myType = type;
                 r.myMesh = Add<MeshFilter>(g); r.myMeshes = Meshes("rocket", 2); r.myParticles = Add<ParticleEmitter>(trail);
                 r.myWave = wave?.transform;
             });
@@ -183,13 +188,20 @@ public static class Scenes
             return g;
         }).ToArray();
 
-        // Bonus craft: a root pivot with the craft on its local x, starting outside the view.
+        // Bonus craft: a root pivot with the craft on its local x. LevelManager places the root
+        // unturned; a frame later Pickup.Start turns it to a random angle, flies the craft in to
+        // x 27, waits and flies it out to 100, the pivot turning 8 degrees a second, and
+        // RenderBoundCheck removes the craft once it leaves the view. At 50, with bounds of 2 (its
+        // collider's size), the craft is in the level's view (size 58, mouse pan up to 12 by 8) at
+        // any angle, so it stays until it flies out. One that starts outside the view comes in at a
+        // side edge while still far out, and the turn takes most such craft out through the top or
+        // bottom before they close in.
         crafts = new[] { ("UFO", false), ("Satellite", true), ("Shuttle", true) }.Select(c =>
         {
             var root = Obj(c.Item1);
-            var craft = Obj(c.Item1, root.transform, 78, 0, 0, "Pickup", PickupLayer);
+            var craft = Obj(c.Item1, root.transform, 50, 0, 0, "Pickup", PickupLayer);
             var glow = Obj("Glow", craft.transform);
-            Shape(craft, 21);
+            Shape(craft, 2);
             Sphere(craft, 2);
             Source(craft, Clip(c.Item1.ToLowerInvariant() + "_hum", 2)).loop = true;
             Add<RenderBoundCheck>(craft);

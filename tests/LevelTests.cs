@@ -80,6 +80,21 @@ public class LevelTests
     }
 
     [Fact]
+    public void ARocketFiredAtAnAsteroidBesideItsSiloHitsIt()
+    {
+        using var p = Play.Level();
+        p.Do("wait 2");
+        var rock = Rock(1, 12, -18);
+        p.Do("wait 0.3");
+        Click(p, rock.transform.position);
+        Assert.Same(rock.transform, L.rockets.Single().myTarget);
+        p.Do("wait 1");
+        Assert.False(rock);
+        Assert.Equal(1, GameManager.lastHits);
+        Assert.Equal(0, L.num_hits);
+    }
+
+    [Fact]
     public void WaveOneRunsIntoAChallengeStageWhoseClearPaysTheBonusThenWaveTwo()
     {
         using var p = Play.Level();

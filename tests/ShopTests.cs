@@ -233,7 +233,7 @@ public class ShopTests
         return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
     }
 
-    /// <summary>Waits until the craft's screen point has flown onto the screen (it starts just outside the view).</summary>
+    /// <summary>Waits until the craft's screen point is on the screen (it can start just past the top or bottom edge).</summary>
     static void InView(Play play, GameObject craft)
     {
         do play.Do("wait 0.5"); while (craft && !OnScreen(craft) && craft.transform.localPosition.x > 27);
@@ -292,7 +292,7 @@ public class ShopTests
         GameManager.firstUFO = false;
         var ufo = Craft(0, "UFO");
         // It flies in to x 27, waits 10 s there, then flies out of view and is gone.
-        float x = 78, end = Time.time + 60;
+        float x = 50, end = Time.time + 60;
         while (ufo && ufo.transform.localPosition.x > 27 && Time.time < end)
         {
             Assert.True(ufo.transform.localPosition.x <= x);
