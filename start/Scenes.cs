@@ -135,13 +135,15 @@ public static class Scenes
         Resources.prefabs["Rocket_Medium"] = Rocket("Rocket_Medium", "Medium", 50, false);
         Resources.prefabs["Rocket_Homing"] = Rocket("Rocket_Homing", "Homing", 50, true);
 
+        // The laser moves mySpeed * 2 a second, so it turns at mySpeed, the rockets' ratio of two
+        // to one: beside its target it circles at about 1.3 units, where it touches an asteroid.
         laser = Obj("Laser", null, 0, 0, 0, "Rocket");
         Shape(laser, 1);
         Sphere(laser, 1);
         var spinner = Obj("Spinner", laser.transform);
         Add<Laser>(laser, l =>
         {
-            l.myT = laser.transform; l.myTR = spinner.transform; l.mySpeed = 15; l.myRotSpeed = 5; l.myType = "Laser";
+            l.myT = laser.transform; l.myTR = spinner.transform; l.mySpeed = 15; l.myRotSpeed = 15; l.myType = "Laser";
             l.myLasers = new[] { Obj("Beam1", spinner.transform).transform, Obj("Beam2", spinner.transform).transform };
         });
 

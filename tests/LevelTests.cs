@@ -79,15 +79,18 @@ public class LevelTests
         Assert.True(Silo.canLaunch);
     }
 
-    [Fact]
-    public void ARocketFiredAtAnAsteroidBesideItsSiloHitsIt()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ARocketOrLaserFiredAtAnAsteroidBesideItsSiloHitsIt(bool laser)
     {
         using var p = Play.Level();
         p.Do("wait 2");
-        var rock = Rock(1, 12, -18);
+        var rock = Rock(1, 10, -18);
         p.Do("wait 0.3");
+        L.laserArmed = laser;
         Click(p, rock.transform.position);
-        Assert.Same(rock.transform, L.rockets.Single().myTarget);
+        Assert.Same(rock.transform, laser ? L.lasers.Single().myTarget : L.rockets.Single().myTarget);
         p.Do("wait 1");
         Assert.False(rock);
         Assert.Equal(1, GameManager.lastHits);
