@@ -35,9 +35,10 @@ public class Kongregate : MonoBehaviour
     public void OnKongregateAPILoaded(string userInfoString)
     {
         isKongregate = true;
-        isGuest = false;
         var userInfoArray = userInfoString.Split('|');
         userId = int.Parse(userInfoArray[0]);
+        // A guest visitor comes with user id 0.
+        isGuest = userId == 0;
         username = userInfoArray[1];
         gameAuthToken = userInfoArray[2];
         // Sets GameManager's static playername by reflection.

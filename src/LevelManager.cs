@@ -448,10 +448,10 @@ public class LevelManager : MonoBehaviour
 		GameManager.inst.deleteSavedGameData ();
 		GC.Collect ();
 		SoundManager.playSound (5, 1);
-		// Fades in over about one second of scaled time. timeScale is then forced to 1 in case the
+		// Fades in over about one second of real time. timeScale is then forced to 1 in case the
 		// previous scene left it at 0 or 2.
 		while (alpha < 1) {
-			alpha += Time.deltaTime;
+			alpha += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		alpha = 1;
@@ -563,13 +563,13 @@ public class LevelManager : MonoBehaviour
 			}
 			for (i = 0; i < asteroids.Count; i++)
 				if (!asteroids [i])
-					asteroids.RemoveAt (i); else
+					asteroids.RemoveAt (i--); else
 					asteroids [i].doUpdate ();
 		} else {
 			j = 0;
 			for (; j < asteroidsC.Count; j++)
 				if (!asteroidsC [j]) {
-					asteroidsC.RemoveAt (j);
+					asteroidsC.RemoveAt (j--);
 					if (asteroidsC.Count == 0)
 						StartCoroutine (incrementWave ());
 				} else
@@ -588,13 +588,13 @@ public class LevelManager : MonoBehaviour
 			}
 		for (kj = 0; kj < rockets.Count; kj++)
 			if (!rockets [kj])
-				rockets.RemoveAt (kj); else
+				rockets.RemoveAt (kj--); else
 				rockets [kj].doUpdate ();
 		if (lasers.Count > 0) {
 			ff = 0;
 			for (; ff < lasers.Count; ff++)
 				if (!lasers [ff])
-					lasers.RemoveAt (ff); else
+					lasers.RemoveAt (ff--); else
 					lasers [ff].doUpdate ();
 		}
 	}
@@ -844,7 +844,7 @@ public class LevelManager : MonoBehaviour
 			wave++;
 			num_challenge_astroids = 0;
 		} else {
-			if ((((wave + 1) % 5 == 0) && (wave != 29) || ((wave + 1) == 2)) && (challengeModeNum < ((UnityScript.Lang.Extensions.get_length (challengeModes)) - 1))) {
+			if ((((wave + 1) % 5 == 0) && (wave != 29) || ((wave + 1) == 2)) && (challengeModeNum < (UnityScript.Lang.Extensions.get_length (challengeModes)))) {
 				challengeMode = true;
 				num_challenge_astroids = 0;
 				Instantiate (challengeModes [challengeModeNum], Vector3.zero, Quaternion.identity);
@@ -907,14 +907,14 @@ public class LevelManager : MonoBehaviour
 		if ((wave_Specials [wave - 1] > 0) && freeSpaceShield ()) {
 			if (longWait) specialItemCountdown = UnityEngine.Random.Range (20f, 45f); else
 				specialItemCountdown = UnityEngine.Random.Range (3f, 10f);
-			if (wave_SpecialsRange [wave] == 1) {
-				specialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave])];
+			if (wave_SpecialsRange [wave - 1] == 1) {
+				specialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave - 1])];
 				lastSpecialItem = specialItem;
 			} else {
-				tempSpecialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave])];
+				tempSpecialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave - 1])];
 				while (tempSpecialItem == lastSpecialItem) {
 					yield return null;
-					tempSpecialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave])];
+					tempSpecialItem = specialItems [UnityEngine.Random.Range (0, wave_SpecialsRange [wave - 1])];
 				}
 				specialItem = tempSpecialItem;
 				lastSpecialItem = specialItem;
@@ -2054,7 +2054,7 @@ public class LevelManager : MonoBehaviour
 		Debug.Log ("Posting score");
 		WWW www = new WWW (highscore_url, form);
 		while (!(timer <= 0) && !www.isDone) {
-			yield return www;
+			yield return null;
 			timer -= Time.deltaTime;
 			Debug.Log (RuntimeServices.op_Addition ("Timer: ", timer));
 		}

@@ -386,7 +386,7 @@ public class Menu : MonoBehaviour
 		
 		while(!hiscoreURL.isDone && timer > 0)
 		{
-			yield return hiscoreURL;
+			yield return null;
 			timer -= Time.deltaTime;
 		}
 		
@@ -494,7 +494,7 @@ public class Menu : MonoBehaviour
 		
 		while(!highscoreURL.isDone && timer > 0)
 		{
-			yield return highscoreURL;
+			yield return null;
 			timer -= Time.deltaTime;
 		}
 		

@@ -44,9 +44,9 @@ public class MusicManager : MonoBehaviour
 			// loops; wave/2 is integer division.
 			if (escelate) levelMusicTrack[currentLoopChannel].clip = musicLoops[Random.Range(0, Mathf.Clamp(Mathf.RoundToInt(LevelManager.instance.wave/2) + 1, 0, musicLoops.Length))];
 			else levelMusicTrack[currentLoopChannel].clip = musicLoops[Random.Range(0, musicLoops.Length)];
-			// With dupes off, this spins until a different clip comes up, so it never ends if
-			// musicLoops holds one distinct clip.
-			while (!allowDupes && levelMusicTrack[currentLoopChannel].clip == oldClip)
+			// With dupes off, this spins until a different clip comes up while more than one loop can
+			// be chosen, so it never ends if those loops hold one distinct clip.
+			while (!allowDupes && levelMusicTrack[currentLoopChannel].clip == oldClip && (escelate ? Mathf.Clamp(Mathf.RoundToInt(LevelManager.instance.wave/2) + 1, 0, musicLoops.Length) : musicLoops.Length) > 1)
 			{
 				if (escelate) levelMusicTrack[currentLoopChannel].clip = musicLoops[Random.Range(0, Mathf.Clamp(Mathf.RoundToInt(LevelManager.instance.wave/2) + 1, 0, musicLoops.Length))];
 				else levelMusicTrack[currentLoopChannel].clip = musicLoops[Random.Range(0, musicLoops.Length)];

@@ -119,7 +119,7 @@ public class Rocket : MonoBehaviour {
 					myFinalTarget = LevelManager.instance.asteroids[i].myT;
 				}
 			} else
-				LevelManager.instance.asteroids.RemoveAt(i);
+				LevelManager.instance.asteroids.RemoveAt(i--);
 		}
 		
 		if(myFinalTarget != null) {
@@ -139,8 +139,8 @@ public class Rocket : MonoBehaviour {
 			}
 			if(myFinalTarget != null) {
 				myTarget = myFinalTarget;
-				findingTarget = false;
 			}
+			findingTarget = false;
 		}				
 	}
 }

@@ -330,7 +330,7 @@ public static class Scenes
             l.wave_AsteroidTypes = Enumerable.Range(0, 30).Select(i => Math.Min(4, 2 + i / 5)).ToArray();
             l.wave_ResourceCap = Enumerable.Range(0, 30).Select(i => 60f + 10 * i).ToArray();
             l.wave_Specials = Enumerable.Range(0, 30).Select(i => 1 + i / 10).ToArray();
-            l.wave_SpecialsRange = Enumerable.Range(0, 31).Select(i => i < 2 ? 1 : i < 5 ? 2 : 3).ToArray();
+            l.wave_SpecialsRange = Enumerable.Range(0, 30).Select(i => i < 2 ? 1 : i < 5 ? 2 : 3).ToArray();
             l.launcher_UpgradeCosts = new[] { 150, 250, 400 };
             l.challengeModes = challenges.Select(c => c.transform).ToArray();
             l.asteroidRangePos = spawn.transform;

@@ -127,6 +127,8 @@ public class LevelTests
         p.Do("wait 3.1");
         Assert.True(p.Shows("Wave 2 Commencing..."));
         Assert.Equal(8, L.num_asteroids_to_kill);
+        // Wave 2's bonus craft is drawn from wave 2's range, which holds the UFO alone.
+        Assert.Equal(L.specialItems[0], typeof(LevelManager).GetField("specialItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(L));
     }
 
     /// <summary>Runs until the condition holds, at most the given seconds.</summary>

@@ -258,6 +258,9 @@ public class SaveTests
         Assert.Equal((true, false, 12, "Ann", "tok"), (Kongregate.isKongregate, Kongregate.isGuest, Kongregate.userId, Kongregate.username, Kongregate.gameAuthToken));
         Assert.Equal(("Ann", "12"), (GameManager.playername, GameManager.userid));
         Assert.Equal("ExternalCall kongregate.stats.submit(Score, 5)", PageCalls().Trim());
+        play.Do("send GameManager OnKongregateAPILoaded \"0|Guest|\"");
+        Assert.True(Kongregate.isGuest);
+        Assert.EndsWith("ExternalCall kongregate.services.showSignInBox()", PageCalls().Trim());
     }
 
     /// <summary>What the portal calls print: a statistic submitted, then the login box asked for.</summary>

@@ -412,6 +412,17 @@ public class ShopTests
     }
 
     [Fact]
+    public void WithoutRepeatsTheOnlyLoopOfTheFirstWavesPlaysAgain()
+    {
+        using var play = new Play();
+        play.NewGame();
+        L.music.allowDupes = false;
+        play.Do("wait 62");
+        Assert.Equal(0, L.wave);
+        Assert.Contains(play.Look(), l => l.StartsWith("sound level_loop_1 "));
+    }
+
+    [Fact]
     public void ShopSoundButtonSwitchesSoundForThisAndTheNextStart()
     {
         using var play = Play.Level();

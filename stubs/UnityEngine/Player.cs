@@ -18,6 +18,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
+        public static float unscaledDeltaTime => Engine.FrameTime;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
         /// <summary>The unscaled frame clock: frames run since the start at 1/60 s each, so runs repeat.</summary>
