@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Boo.Lang.Runtime;
+using UnityScript.Lang;
 
 [Serializable]
 public class LevelManager : MonoBehaviour
@@ -230,7 +230,7 @@ public class LevelManager : MonoBehaviour
 		hitArea = 3f;
 		topY = 70;
 		startCamZoom = zoomInAmount;
-		tempName = (string)UnityScript.Lang.UnityRuntimeServices.GetProperty((object)typeof(GameManager), "playername");
+		tempName = GameManager.playername;
 		if (GameManager.savedGame) {
 			loadGameState ();
 		} else {
@@ -298,10 +298,10 @@ public class LevelManager : MonoBehaviour
 			// Each hotspot record is index|used|rubble. The index picks the array entry, so the
 			// order of the records does not matter.
 			ret = UnityEngine.PlayerPrefs.GetString ("saveStateLauncherHS").Split ("="[0]);
-			for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (ret) - 1); i++) {
+			for (int i = 0; i < ret.Length - 1; i++) {
 				spl = ret [i].Split ("|"[0]);
-				launcherHS [UnityScript.Lang.UnityBuiltins.parseInt (spl [0])].amUsed = spl [1] == "1";
-				launcherHS [UnityScript.Lang.UnityBuiltins.parseInt (spl [0])].myRubble.active = spl [2] == "1";
+				launcherHS [UnityBuiltins.parseInt (spl [0])].amUsed = spl [1] == "1";
+				launcherHS [UnityBuiltins.parseInt (spl [0])].myRubble.active = spl [2] == "1";
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateLaunchers")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateLaunchers").Split ("="[0]);
@@ -312,59 +312,59 @@ public class LevelManager : MonoBehaviour
 				Vector3 pos2;
 				// The launcher slot follows the order of the records, not the saved slot number in
 				// spl[0]. The hotspot it is bound to comes from spl[7].
-				while (q < (UnityScript.Lang.Extensions.get_length (ret) - 1)) {
+				while (q < ret.Length - 1) {
 					spl = ret [q].Split ("|"[0]);
-					index = UnityScript.Lang.UnityBuiltins.parseInt (spl [0]);
+					index = UnityBuiltins.parseInt (spl [0]);
 					name = spl [1];
-					pos2 = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (spl [3]));
+					pos2 = new Vector3 (UnityBuiltins.parseFloat (spl [2]), 0, UnityBuiltins.parseFloat (spl [3]));
 					hotspot = (Transform)Instantiate (missileLauncher, Vector3.zero, Quaternion.identity);
 					hotspot.parent = planet;
 					hotspot.name = name;
 					hotspot.localPosition = pos2;
-					float a = UnityScript.Lang.UnityBuiltins.parseFloat (spl [4]);
+					float a = UnityBuiltins.parseFloat (spl [4]);
 					Vector3 b = hotspot.localEulerAngles;
 					b.y = a;
 					hotspot.localEulerAngles = b;
 					las = (Launcher)hotspot.GetComponent ("Launcher");
-					las.launchCountdown = UnityScript.Lang.UnityBuiltins.parseFloat (spl [5]);
+					las.launchCountdown = UnityBuiltins.parseFloat (spl [5]);
 					// This is called once right after restoring launchCountdown, so the launcher's
 					// ready state matches the saved timer before the first Update.
 					las.fireCountdown ();
-					las.myHSArrayNum = UnityScript.Lang.UnityBuiltins.parseInt (spl [7]);
-					las.myHotSpot = launcherHS [UnityScript.Lang.UnityBuiltins.parseInt (spl [7])];
-					las.myLevel = UnityScript.Lang.UnityBuiltins.parseInt (spl [8]);
+					las.myHSArrayNum = UnityBuiltins.parseInt (spl [7]);
+					las.myHotSpot = launcherHS [UnityBuiltins.parseInt (spl [7])];
+					las.myLevel = UnityBuiltins.parseInt (spl [8]);
 					las.myHotSpot.amUsed = true;
 					las.myHotSpot.myLauncher = hotspot;
 					launchers [q] = las;
-					launcherHS [UnityScript.Lang.UnityBuiltins.parseInt (spl [7])].myLauncherScript = las;
+					launcherHS [UnityBuiltins.parseInt (spl [7])].myLauncherScript = las;
 					las.Setup ();
 					q++;
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateAsteroids")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateAsteroids").Split ("="[0]);
-				for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (ret) - 1); i++) {
+				for (int i = 0; i < ret.Length - 1; i++) {
 					spl = ret [i].Split ("|"[0]);
-					pos = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (spl [0]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (spl [1]));
+					pos = new Vector3 (UnityBuiltins.parseFloat (spl [0]), 0, UnityBuiltins.parseFloat (spl [1]));
 					// spl[4] is the asteroid size, and the prefab array is indexed by size - 1.
-					hotspot = (Transform)Instantiate (asteroid [UnityScript.Lang.UnityBuiltins.parseInt (spl [4]) - 1], pos, Quaternion.identity);
+					hotspot = (Transform)Instantiate (asteroid [UnityBuiltins.parseInt (spl [4]) - 1], pos, Quaternion.identity);
 					hotspot.name = spl [3];
 					ast_temp = (Asteroid)hotspot.GetComponent ("Asteroid");
-					ast_temp.afterLoad (UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]), UnityScript.Lang.UnityBuiltins.parseInt (spl [5]), UnityScript.Lang.UnityBuiltins.parseFloat (spl [6]));
+					ast_temp.afterLoad (UnityBuiltins.parseFloat (spl [2]), UnityBuiltins.parseInt (spl [5]), UnityBuiltins.parseFloat (spl [6]));
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateSatellite")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateSatellite").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [1], Vector3.zero, Quaternion.identity);
-				float r = UnityScript.Lang.UnityBuiltins.parseFloat (ret [0]);
+				float r = UnityBuiltins.parseFloat (ret [0]);
 				Vector3 idx = hotspot.eulerAngles;
 				idx.y = r;
 				hotspot.eulerAngles = idx;
 				hotspot.name = "SatelliteRoot";
 				hotspot = hotspot.Find ("Satellite");
 				if (hotspot) {
-					hotspot.localPosition = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (ret [1]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (ret [2]));
-					float r2 = UnityScript.Lang.UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
+					float r2 = UnityBuiltins.parseFloat (ret [3]);
 					Vector3 idx2 = hotspot.localEulerAngles;
 					idx2.y = r2;
 					hotspot.localEulerAngles = idx2;
@@ -373,15 +373,15 @@ public class LevelManager : MonoBehaviour
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateUFO")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateUFO").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [0], Vector3.zero, Quaternion.identity);
-				float r2 = UnityScript.Lang.UnityBuiltins.parseFloat (ret [0]);
+				float r2 = UnityBuiltins.parseFloat (ret [0]);
 				Vector3 idx = hotspot.eulerAngles;
 				idx.y = r2;
 				hotspot.eulerAngles = idx;
 				hotspot.name = "UFORoot";
 				hotspot = GameObject.Find ("UFO").transform;
 				if (hotspot) {
-					hotspot.localPosition = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (ret [1]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (ret [2]));
-					r2 = UnityScript.Lang.UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
+					r2 = UnityBuiltins.parseFloat (ret [3]);
 					idx = hotspot.localEulerAngles;
 					idx.y = r2;
 					hotspot.localEulerAngles = idx;
@@ -390,15 +390,15 @@ public class LevelManager : MonoBehaviour
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateShuttle")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateShuttle").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [2], Vector3.zero, Quaternion.identity);
-				float r2 = UnityScript.Lang.UnityBuiltins.parseFloat (ret [0]);
+				float r2 = UnityBuiltins.parseFloat (ret [0]);
 				Vector3 idx = hotspot.eulerAngles;
 				idx.y = r2;
 				hotspot.eulerAngles = idx;
 				hotspot.name = "ShuttleRoot";
 				hotspot = GameObject.Find ("Shuttle").transform;
 				if (hotspot) {
-					hotspot.localPosition = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (ret [1]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (ret [2]));
-					r2 = UnityScript.Lang.UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
+					r2 = UnityBuiltins.parseFloat (ret [3]);
 					idx = hotspot.localEulerAngles;
 					idx.y = r2;
 					hotspot.localEulerAngles = idx;
@@ -406,12 +406,12 @@ public class LevelManager : MonoBehaviour
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateRockets")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateRockets").Split ("="[0]);
-				for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (ret) - 1); i++) {
+				for (int i = 0; i < ret.Length - 1; i++) {
 					spl = ret [i].Split ("|"[0]);
-					pos = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (spl [0]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (spl [1]));
+					pos = new Vector3 (UnityBuiltins.parseFloat (spl [0]), 0, UnityBuiltins.parseFloat (spl [1]));
 					// Records with fewer than six fields have no rocket type and load as the basic
 					// rocket.
-					if ((UnityScript.Lang.Extensions.get_length (spl)) > 5) {
+					if (spl.Length > 5) {
 						if (spl [5] == "Nuke")
 							hotspot = (Transform)Instantiate (nuke, pos, Quaternion.identity);else if (spl [5] == "Homing")
 							hotspot = (Transform)Instantiate ((Transform)Resources.Load ("Rocket_Homing", typeof(Transform)), pos, Quaternion.identity);else if (spl [5] == "Medium")
@@ -424,18 +424,18 @@ public class LevelManager : MonoBehaviour
 					// The target is looked up by the name saved with the asteroid. A missing match
 					// gives a rocket with a null target.
 					GameObject fd = GameObject.Find (spl [3]);
-					rocket_temp.afterLoad (UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]), (fd ? fd.transform : null), UnityScript.Lang.UnityBuiltins.parseFloat (spl [4]));
+					rocket_temp.afterLoad (UnityBuiltins.parseFloat (spl [2]), (fd ? fd.transform : null), UnityBuiltins.parseFloat (spl [4]));
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateLasers")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateLasers").Split ("="[0]);
-				for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (ret) - 1); i++) {
+				for (int i = 0; i < ret.Length - 1; i++) {
 					spl = ret [i].Split ("|"[0]);
-					pos = new Vector3 (UnityScript.Lang.UnityBuiltins.parseFloat (spl [0]), 0, UnityScript.Lang.UnityBuiltins.parseFloat (spl [1]));
+					pos = new Vector3 (UnityBuiltins.parseFloat (spl [0]), 0, UnityBuiltins.parseFloat (spl [1]));
 					hotspot = (Transform)Instantiate (laser, pos, Quaternion.identity);
 					laser_temp = (Laser)hotspot.GetComponent ("Laser");
 					GameObject fd = GameObject.Find (spl [3]);
-					laser_temp.afterLoad (UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]), (fd ? fd.transform : null), UnityScript.Lang.UnityBuiltins.parseFloat (spl [4]), UnityScript.Lang.UnityBuiltins.parseFloat (spl [5]));
+					laser_temp.afterLoad (UnityBuiltins.parseFloat (spl [2]), (fd ? fd.transform : null), UnityBuiltins.parseFloat (spl [4]), UnityBuiltins.parseFloat (spl [5]));
 				}
 			}
 			// The save was taken after the last asteroid of a wave had spawned, so the wave change
@@ -581,7 +581,7 @@ public class LevelManager : MonoBehaviour
 			setFlags (true);
 		// canFireTower is true if any launcher is ready. OnGUI uses it to pick the crosshair.
 		canFireTower = false;
-		for (y = 0; y < UnityScript.Lang.Extensions.get_length (launchers); y++)
+		for (y = 0; y < launchers.Length; y++)
 			if (launchers [y]) {
 				canFireTower = canFireTower || launchers [y].canLaunch;
 				launchers [y].fireCountdown ();
@@ -619,7 +619,7 @@ public class LevelManager : MonoBehaviour
 	public virtual void recalcWavePercentage (int amt)
 	{
 		num_asteroids_to_kill = num_asteroids_to_kill + amt;
-		num_asteroids_percentage = UnityScript.Lang.UnityBuiltins.parseFloat (num_asteroids_to_kill) / UnityScript.Lang.UnityBuiltins.parseFloat (wave_Asteroids [wave - 1]);
+		num_asteroids_percentage = (float)num_asteroids_to_kill / wave_Asteroids [wave - 1];
 	}
 
 	/// <summary>
@@ -631,7 +631,7 @@ public class LevelManager : MonoBehaviour
 		float fe = 1000f;
 		float da = 0;
 		Launcher cl = null;
-		for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (launchers)); i++)
+		for (int i = 0; i < launchers.Length; i++)
 			if (launchers [i] && launchers [i].canLaunch) {
 				da = Vector3.Distance (target.position, launchers [i].myFirePos.position);
 				if (!(da >= fe)) {
@@ -665,7 +665,7 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual Transform spawnLauncher (Transform where, HotSpotTrigger hs)
 	{
-		if ((launchPads < (UnityScript.Lang.Extensions.get_length (launchers))) && !(resources < 100f)) {
+		if ((launchPads < launchers.Length) && !(resources < 100f)) {
 			Launcher launch = null;
 			Transform l = null;
 			l = (Transform)Instantiate (missileLauncher, where.position, where.rotation);
@@ -674,7 +674,7 @@ public class LevelManager : MonoBehaviour
 			launch.myHotSpot = hs;
 			hs.myLauncherScript = launch;
 			launch.myHSArrayNum = hs.myArrayNum;
-			for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (launchers)); i++)
+			for (int i = 0; i < launchers.Length; i++)
 				if (launchers [i] == null) {
 					launchers [i] = launch;
 					// Setting i to 1000 ends the loop after filling the first empty slot.
@@ -712,7 +712,7 @@ public class LevelManager : MonoBehaviour
 			selectorMask = selectorMaskNoFlags;
 		} else
 			selectorMask = selectorMaskFlags;
-		for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (launcherHS)); i++)
+		for (int i = 0; i < launcherHS.Length; i++)
 			if (launcherHS [i]) {
 				launcherHS [i].StartCoroutine (launcherHS [i].showFlag (state));
 				if (!flasgUpSound) 	if (state) {
@@ -836,7 +836,7 @@ public class LevelManager : MonoBehaviour
 			} else
 				StartCoroutine (showMessage (string.Format ("Well Done! - You destroyed {0} out of {1} Asteroids!", num_challenge_astroids_start - num_challenge_astroids, num_challenge_astroids_start), 3f, true));
 			// Icons hidden during the challenge are shown again.
-			for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIcon)); i++)
+			for (int i = 0; i < shieldIcon.Length; i++)
 				if (shieldIcon [i])
 					shieldIcon [i].gameObject.active = true;
 			yield return new WaitForSeconds(3);
@@ -844,12 +844,12 @@ public class LevelManager : MonoBehaviour
 			wave++;
 			num_challenge_astroids = 0;
 		} else {
-			if ((((wave + 1) % 5 == 0) && (wave != 29) || ((wave + 1) == 2)) && (challengeModeNum < (UnityScript.Lang.Extensions.get_length (challengeModes)))) {
+			if ((((wave + 1) % 5 == 0) && (wave != 29) || ((wave + 1) == 2)) && (challengeModeNum < challengeModes.Length)) {
 				challengeMode = true;
 				num_challenge_astroids = 0;
 				Instantiate (challengeModes [challengeModeNum], Vector3.zero, Quaternion.identity);
 				challengeModeNum++;
-				for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIcon)); i++)
+				for (int i = 0; i < shieldIcon.Length; i++)
 					if (shieldIcon [i])
 						shieldIcon [i].gameObject.active = false;
 				// Challenges always run at normal speed. Normal waves go back to ×2 only if the
@@ -870,7 +870,7 @@ public class LevelManager : MonoBehaviour
 				StartCoroutine (showMessage (string.Format ("Wave {0} Commencing...", wave), 3f, false));
 				num_asteroids_countdown = wave_Asteroids [wave - 1];
 				num_asteroids_to_kill = num_asteroids_countdown;
-				num_asteroids_percentage = UnityScript.Lang.UnityBuiltins.parseFloat (num_asteroids_to_kill) / UnityScript.Lang.UnityBuiltins.parseFloat (wave_Asteroids [wave - 1]);
+				num_asteroids_percentage = (float)num_asteroids_to_kill / wave_Asteroids [wave - 1];
 				asteroidTimeStep = wave_Speeds [wave - 1];
 				StartCoroutine (setupSpecialItem (true));
 				if (GameManager.firstMoon && (wave == 2))
@@ -975,7 +975,7 @@ public class LevelManager : MonoBehaviour
 		float de = 0;
 		HotSpotTrigger ht = null;
 		int m = 0;
-		while (m < (UnityScript.Lang.Extensions.get_length (launcherHS))) {
+		while (m < launcherHS.Length) {
 			de = Vector3.Distance (launcherHS [m].transform.position, pos);
 			if (de < d) {
 				ht = launcherHS [m];
@@ -1042,8 +1042,8 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual void buyWeapon (int id)
 	{
-		int ab = UnityScript.Lang.Extensions.get_length (shieldIcon);
-		for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIcon)); i++)
+		int ab = shieldIcon.Length;
+		for (int i = 0; i < shieldIcon.Length; i++)
 			if (shieldIcon [i] != null)
 				ab--;
 		if (ab == 0) {
@@ -1053,7 +1053,7 @@ public class LevelManager : MonoBehaviour
 		SoundManager.playSound (0, 1);
 		resources = resources - costShopItems [id];
 		numShopItems [id] = numShopItems [id] + 1;
-		for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIcon)); i++)
+		for (int i = 0; i < shieldIcon.Length; i++)
 			if (!shieldIcon [i]) {
 				shieldIcon [i] = (Transform)Instantiate (shopPrefabs [id], shieldIconPos [i].position, Quaternion.identity);
 				shieldIcon [i].name = i.ToString ();
@@ -1087,7 +1087,7 @@ public class LevelManager : MonoBehaviour
 			tag = "ShieldIcon";else if (rg == 2)
 			tag = "LaserIcon";else if (rg == 3)
 			tag = "UberIcon";
-		for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIcon)); i++)
+		for (int i = 0; i < shieldIcon.Length; i++)
 			if (shieldIcon [i] && (shieldIcon [i].CompareTag (tag))) {
 				Destroy (shieldIcon [i].gameObject);
 				i = 1000;
@@ -1282,7 +1282,7 @@ public class LevelManager : MonoBehaviour
 				GUI.BeginGroup (new Rect (upgradePosX, 30, 300, 300));
 			// A level equal to the number of upgrade costs is the maximum, since
 			// launcher_UpgradeCosts[myLevel] would go past the array.
-			if ((upgradeLauncherScript.myLevel) == (UnityScript.Lang.Extensions.get_length (launcher_UpgradeCosts))) {
+			if ((upgradeLauncherScript.myLevel) == launcher_UpgradeCosts.Length) {
 				GUI.DrawTexture (new Rect (0, 0, 300, 300), upgradePaperBackEmpty);
 				GUI.Label (new Rect (10, 50, 260, 200), "This tower is already at it's maximum level!", "buttonUpgradeMessage");
 				if (GUI.Button (new Rect (90, 220, 120, 30), "CONTINUE", "buttonShop")) {
@@ -1294,7 +1294,7 @@ public class LevelManager : MonoBehaviour
 				GUI.DrawTexture (new Rect (0, 0, 300, 300), upgradePaperBackEmpty);
 				setGuiAlpha (1);
 				// The confirm page is shown only when the panel has fully arrived, at width - 330.
-				if ((upgradePosX == (Screen.width - 330)) && (upgradeLauncherScript.myLevel < (UnityScript.Lang.Extensions.get_length (launcher_UpgradeCosts)))) {
+				if ((upgradePosX == (Screen.width - 330)) && (upgradeLauncherScript.myLevel < launcher_UpgradeCosts.Length)) {
 					GUI.Label (new Rect (10, 50, 260, 200), string.Format ("Are you sure you want to spend {0} resources to upgrade this tower to LEVEL {1}?", launcher_UpgradeCosts [upgradeLauncherScript.myLevel], upgradeLauncherScript.myLevel + 2), "buttonUpgradeMessage");
 					if (GUI.Button (new Rect (50, 230, 50, 50), "YES", "buttonShop")) {
 						upgradeLauncherScript.Upgrade ();
@@ -1353,7 +1353,7 @@ public class LevelManager : MonoBehaviour
 			GameManager.opt_name = GUI.TextField (new Rect (360, 380, 260, 40), GameManager.opt_name, 12);
 			// Save Score is enabled only with a real name, a score above 0, and no pending status
 			// text. The status text is set as soon as a submit begins, which stops repeat posts.
-			GUI.enabled = ((UnityScript.Lang.Extensions.get_length (GameManager.opt_name) > 0) && (GameManager.opt_name != "Enter Name") && (GameManager.lastScore > 0) && (UnityScript.Lang.Extensions.get_length (GameManager.scoreMessage) == 0));
+			GUI.enabled = ((GameManager.opt_name.Length > 0) && (GameManager.opt_name != "Enter Name") && (GameManager.lastScore > 0) && (GameManager.scoreMessage.Length == 0));
 			if (GUI.Button (new Rect (180, 440, 190, 50), "Save Score", "MenuButton"))
 				StartCoroutine (SubmitHighScore ());
 			GUI.enabled = true;
@@ -1524,7 +1524,7 @@ public class LevelManager : MonoBehaviour
 			}
 			if (!challengeMode) if (Screen.height == 640) {
 				if ((shopPosX > 0) || (upgradePosX < (Screen.width))) {
-					if (GUI.Button (new Rect (Screen.width / 2 - 190, topY + 85, 120, 60), string.Format ("speed x{0}", UnityScript.Lang.UnityBuiltins.parseInt (newTimeSpeed)), "buttonShop")) {
+					if (GUI.Button (new Rect (Screen.width / 2 - 190, topY + 85, 120, 60), string.Format ("speed x{0}", (int)newTimeSpeed), "buttonShop")) {
 						SoundManager.playSound (0, 1);
 						if (newTimeSpeed == 1) {
 							newTimeSpeed = 2;
@@ -1556,7 +1556,7 @@ public class LevelManager : MonoBehaviour
 				}
 			} else if (Screen.height == 320) {
 				if (shopPosX > 0) {
-					if (GUI.Button (new Rect (Screen.width - 140, Screen.height - 120, 120, 30), string.Format ("speed x{0}", UnityScript.Lang.UnityBuiltins.parseInt (newTimeSpeed)), "buttonShop")) {
+					if (GUI.Button (new Rect (Screen.width - 140, Screen.height - 120, 120, 30), string.Format ("speed x{0}", (int)newTimeSpeed), "buttonShop")) {
 						SoundManager.playSound (0, 1);
 						if (newTimeSpeed == 1) {
 							newTimeSpeed = 2;
@@ -1586,7 +1586,7 @@ public class LevelManager : MonoBehaviour
 						StartCoroutine (saveGameAndExit (true));
 					}
 				} else if (upgradePosX < Screen.width) {
-					if (GUI.Button (new Rect (20, Screen.height - 120, 120, 30), string.Format ("speed x{0}", UnityScript.Lang.UnityBuiltins.parseInt (newTimeSpeed)), "buttonShop")) {
+					if (GUI.Button (new Rect (20, Screen.height - 120, 120, 30), string.Format ("speed x{0}", (int)newTimeSpeed), "buttonShop")) {
 						SoundManager.playSound (0, 1);
 						if (newTimeSpeed == 1) {
 							newTimeSpeed = 2;
@@ -1617,7 +1617,7 @@ public class LevelManager : MonoBehaviour
 					}
 				}
 			} else if ((shopPosX > 0) || (upgradePosX < (Screen.width))) {
-				if (GUI.Button (new Rect (Screen.width / 2 - 190, topY + 65, 120, 40), string.Format ("speed x{0}", UnityScript.Lang.UnityBuiltins.parseInt (newTimeSpeed)), "buttonShop")) {
+				if (GUI.Button (new Rect (Screen.width / 2 - 190, topY + 65, 120, 40), string.Format ("speed x{0}", (int)newTimeSpeed), "buttonShop")) {
 					SoundManager.playSound (0, 1);
 					if (newTimeSpeed == 1) {
 						newTimeSpeed = 2;
@@ -1732,7 +1732,7 @@ public class LevelManager : MonoBehaviour
 		int i = 0;
 		if (pickup == "UFO") {
 			i = 0;
-			for (; i < UnityScript.Lang.Extensions.get_length (shieldIcon); i++)
+			for (; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (nukeIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1742,7 +1742,7 @@ public class LevelManager : MonoBehaviour
 				}
 		} else if (pickup == "Satellite") {
 			i = 0;
-			for (; i < UnityScript.Lang.Extensions.get_length (shieldIcon); i++)
+			for (; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (shieldIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1752,7 +1752,7 @@ public class LevelManager : MonoBehaviour
 				}
 		} else if (pickup == "Shuttle") {
 			i = 0;
-			for (; i < UnityScript.Lang.Extensions.get_length (shieldIcon); i++)
+			for (; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (laserIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1790,7 +1790,7 @@ public class LevelManager : MonoBehaviour
 		xc.y = pi;
 		rayy.origin = xc;
 		colls = Physics.OverlapSphere (rayy.origin, 3, selectorMask.value);
-		if ((UnityScript.Lang.Extensions.get_length (colls)) > 0) {
+		if (colls.Length > 0) {
 			DragStart = Vector3.zero;
 			amMoving = false;
 			if (colls [0].CompareTag ("Asteroid"))
@@ -1800,33 +1800,33 @@ public class LevelManager : MonoBehaviour
 				shield.active = true;
 				SoundManager.playSound (3, 0.95f);
 				// Icons are named by slot index, so parsing the name gives the slot to clear.
-				Destroy (shieldIcon [UnityScript.Lang.UnityBuiltins.parseInt (colls [0].name)].gameObject);
+				Destroy (shieldIcon [UnityBuiltins.parseInt (colls [0].name)].gameObject);
 				numShopItems [1] = numShopItems [1] - 1;
 				shield.SendMessage ("Reset", 6f);
 			} else if (colls [0].CompareTag ("NukeIcon"))
 				if (!nukeArmed && !laserArmed) {
 				SoundManager.playSound (4, 0.95f);
-				Destroy (shieldIcon [UnityScript.Lang.UnityBuiltins.parseInt (colls [0].name)].gameObject);
+				Destroy (shieldIcon [UnityBuiltins.parseInt (colls [0].name)].gameObject);
 				nukeArmed = true;
 				numShopItems [0] = numShopItems [0] - 1;
 			} else
 				SoundManager.playSound (10, 1); else if (colls [0].CompareTag ("LaserIcon"))
 				if (!nukeArmed && !laserArmed) {
 				SoundManager.playSound (11, 0.95f);
-				Destroy (shieldIcon [UnityScript.Lang.UnityBuiltins.parseInt (colls [0].name)].gameObject);
+				Destroy (shieldIcon [UnityBuiltins.parseInt (colls [0].name)].gameObject);
 				laserArmed = true;
 				numShopItems [2] = numShopItems [2] - 1;
 			} else
 				SoundManager.playSound (10, 1); else if (colls [0].CompareTag ("UberIcon")) {
 				SoundManager.playSound (12, 0.95f);
-				Destroy (shieldIcon [UnityScript.Lang.UnityBuiltins.parseInt (colls [0].name)].gameObject);
+				Destroy (shieldIcon [UnityBuiltins.parseInt (colls [0].name)].gameObject);
 				Instantiate (uberWeapon, Vector3.zero, Quaternion.identity);
 				numShopItems [3] = numShopItems [3] - 1;
 			}
 			return;
 		} else {
 			colls = Physics.OverlapSphere (rayy.origin, 5, selectorMaskHotSpots.value);
-			if ((UnityScript.Lang.Extensions.get_length (colls)) > 0) {
+			if (colls.Length > 0) {
 				DragStart = Vector3.zero;
 				amMoving = false;
 				if (colls [0].CompareTag ("HotSpot"))
@@ -1845,34 +1845,34 @@ public class LevelManager : MonoBehaviour
 		if (UnityEngine.PlayerPrefs.HasKey ("saveState")) {
 			string kf = UnityEngine.PlayerPrefs.GetString ("saveState");
 			string[] spl = kf.Split ("|"[0]);
-			population = UnityScript.Lang.UnityBuiltins.parseInt (spl [1]);
-			nextPopulation = Time.time + UnityScript.Lang.UnityBuiltins.parseFloat (spl [2]);
-			resources = UnityScript.Lang.UnityBuiltins.parseFloat (spl [3]);
-			wave = UnityScript.Lang.UnityBuiltins.parseInt (spl [4]);
-			gameTime = UnityScript.Lang.UnityBuiltins.parseFloat (spl [5]);
-			launchPads = UnityScript.Lang.UnityBuiltins.parseInt (spl [6]);
-			num_asteroids = UnityScript.Lang.UnityBuiltins.parseInt (spl [7]);
-			num_asteroids_countdown = UnityScript.Lang.UnityBuiltins.parseInt (spl [8]);
-			num_asteroids_to_kill = UnityScript.Lang.UnityBuiltins.parseInt (spl [9]);
-			num_hits = UnityScript.Lang.UnityBuiltins.parseInt (spl [10]);
-			num_launchers = UnityScript.Lang.UnityBuiltins.parseInt (spl [11]);
-			asteroidCountdown = UnityScript.Lang.UnityBuiltins.parseFloat (spl [12]);
-			asteroidTimeStep = UnityScript.Lang.UnityBuiltins.parseFloat (spl [13]);
+			population = UnityBuiltins.parseInt (spl [1]);
+			nextPopulation = Time.time + UnityBuiltins.parseFloat (spl [2]);
+			resources = UnityBuiltins.parseFloat (spl [3]);
+			wave = UnityBuiltins.parseInt (spl [4]);
+			gameTime = UnityBuiltins.parseFloat (spl [5]);
+			launchPads = UnityBuiltins.parseInt (spl [6]);
+			num_asteroids = UnityBuiltins.parseInt (spl [7]);
+			num_asteroids_countdown = UnityBuiltins.parseInt (spl [8]);
+			num_asteroids_to_kill = UnityBuiltins.parseInt (spl [9]);
+			num_hits = UnityBuiltins.parseInt (spl [10]);
+			num_launchers = UnityBuiltins.parseInt (spl [11]);
+			asteroidCountdown = UnityBuiltins.parseFloat (spl [12]);
+			asteroidTimeStep = UnityBuiltins.parseFloat (spl [13]);
 			// Position 14 (shield scale) is read only after the active flag at 16, because it
 			// matters only when the shield is on.
-			specialItemCountdown = UnityScript.Lang.UnityBuiltins.parseFloat (spl [15]);
+			specialItemCountdown = UnityBuiltins.parseFloat (spl [15]);
 			shield.active = spl [16] == "1";
 			if (shield.active)
-				shield.SendMessage ("Reset", UnityScript.Lang.UnityBuiltins.parseFloat (spl [14]));
-			GameManager.lastScore = UnityScript.Lang.UnityBuiltins.parseInt (spl [17]);
-			wave_Specials [wave - 1] = UnityScript.Lang.UnityBuiltins.parseInt (spl [18]);
-			wave_ResourceCap [wave - 1] = UnityScript.Lang.UnityBuiltins.parseFloat (spl [19]);
+				shield.SendMessage ("Reset", UnityBuiltins.parseFloat (spl [14]));
+			GameManager.lastScore = UnityBuiltins.parseInt (spl [17]);
+			wave_Specials [wave - 1] = UnityBuiltins.parseInt (spl [18]);
+			wave_ResourceCap [wave - 1] = UnityBuiltins.parseFloat (spl [19]);
 			// Rebuilds the progress-bar fraction, for example 6 still to kill out of 20 gives 0.3.
-			num_asteroids_percentage = UnityScript.Lang.UnityBuiltins.parseFloat (num_asteroids_to_kill) / UnityScript.Lang.UnityBuiltins.parseFloat (wave_Asteroids [wave - 1]);
+			num_asteroids_percentage = (float)num_asteroids_to_kill / wave_Asteroids [wave - 1];
 			// Icon slots sit at positions 20 onwards, one per shieldIconPos entry. The shop counts
 			// are rebuilt from them rather than saved on their own. Each icon is named by its slot
 			// index because doStuff parses that name to find the slot.
-			for (int i = 0; (i) < (UnityScript.Lang.Extensions.get_length (shieldIconPos)); i++) {
+			for (int i = 0; i < shieldIconPos.Length; i++) {
 				string wg = spl [20 + i];
 				if (wg == "ShieldIcon") {
 					shieldIcon [i] = (Transform)Instantiate (shieldIconPrefab, shieldIconPos [i].position, Quaternion.identity);
@@ -1894,22 +1894,22 @@ public class LevelManager : MonoBehaviour
 				}
 			}
 			// Stats start at 26, since 25 holds the filler 0.
-			GameManager.lastAsteroids = UnityScript.Lang.UnityBuiltins.parseInt (spl [26]);
-			GameManager.totalAsteroids = UnityScript.Lang.UnityBuiltins.parseInt (spl [27]);
-			GameManager.lastHits = UnityScript.Lang.UnityBuiltins.parseInt (spl [28]);
-			GameManager.totalHits = UnityScript.Lang.UnityBuiltins.parseInt (spl [29]);
-			GameManager.lastSatellites = UnityScript.Lang.UnityBuiltins.parseInt (spl [30]);
-			GameManager.totalSatellites = UnityScript.Lang.UnityBuiltins.parseInt (spl [31]);
-			GameManager.lastShuttles = UnityScript.Lang.UnityBuiltins.parseInt (spl [32]);
-			GameManager.totalShuttles = UnityScript.Lang.UnityBuiltins.parseInt (spl [33]);
-			GameManager.lastUFOs = UnityScript.Lang.UnityBuiltins.parseInt (spl [34]);
-			GameManager.totalUFOs = UnityScript.Lang.UnityBuiltins.parseInt (spl [35]);
-			GameManager.lastShots = UnityScript.Lang.UnityBuiltins.parseInt (spl [36]);
-			GameManager.totalShots = UnityScript.Lang.UnityBuiltins.parseInt (spl [37]);
-			GameManager.lastTime = UnityScript.Lang.UnityBuiltins.parseFloat (spl [38]);
-			GameManager.totalTime = UnityScript.Lang.UnityBuiltins.parseFloat (spl [39]);
-			challengeModeNum = UnityScript.Lang.UnityBuiltins.parseInt (spl [40]);
-			GameManager.opt_gamemode = (GameModes)UnityScript.Lang.UnityBuiltins.parseInt (spl [41]);
+			GameManager.lastAsteroids = UnityBuiltins.parseInt (spl [26]);
+			GameManager.totalAsteroids = UnityBuiltins.parseInt (spl [27]);
+			GameManager.lastHits = UnityBuiltins.parseInt (spl [28]);
+			GameManager.totalHits = UnityBuiltins.parseInt (spl [29]);
+			GameManager.lastSatellites = UnityBuiltins.parseInt (spl [30]);
+			GameManager.totalSatellites = UnityBuiltins.parseInt (spl [31]);
+			GameManager.lastShuttles = UnityBuiltins.parseInt (spl [32]);
+			GameManager.totalShuttles = UnityBuiltins.parseInt (spl [33]);
+			GameManager.lastUFOs = UnityBuiltins.parseInt (spl [34]);
+			GameManager.totalUFOs = UnityBuiltins.parseInt (spl [35]);
+			GameManager.lastShots = UnityBuiltins.parseInt (spl [36]);
+			GameManager.totalShots = UnityBuiltins.parseInt (spl [37]);
+			GameManager.lastTime = UnityBuiltins.parseFloat (spl [38]);
+			GameManager.totalTime = UnityBuiltins.parseFloat (spl [39]);
+			challengeModeNum = UnityBuiltins.parseInt (spl [40]);
+			GameManager.opt_gamemode = (GameModes)UnityBuiltins.parseInt (spl [41]);
 			if (GameManager.opt_gamemode == GameModes.LimitedTowers)
 				launchPadSpots = 4;
 		}
@@ -1935,28 +1935,28 @@ public class LevelManager : MonoBehaviour
 		// copy would otherwise be restored with it.
 		GameManager.inst.deleteSavedGameData ();
 		wls = string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", GameManager.version, population, nextPopulation - Time.time, resources, wave, gameTime, launchPads, num_asteroids, num_asteroids_countdown, num_asteroids_to_kill);
-		wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", num_hits, num_launchers, asteroidCountdown, asteroidTimeStep, shield.transform.localScale.x, specialItemCountdown, !shield.active ? 0 : 1, GameManager.lastScore, wave_Specials [wave - 1], wave_ResourceCap [wave - 1]));
+		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", num_hits, num_launchers, asteroidCountdown, asteroidTimeStep, shield.transform.localScale.x, specialItemCountdown, !shield.active ? 0 : 1, GameManager.lastScore, wave_Specials [wave - 1], wave_ResourceCap [wave - 1]);
 		// One entry per icon slot, written as its tag or "null". Slots 0–4 are assumed to exist.
 		// The trailing 0 fills position 25, which the loader skips.
-		wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|", !(shieldIcon [0] != null) ? "null" : shieldIcon [0].tag, !(shieldIcon [1] != null) ? "null" : shieldIcon [1].tag, !(shieldIcon [2] != null) ? "null" : shieldIcon [2].tag, !(shieldIcon [3] != null) ? "null" : shieldIcon [3].tag, !(shieldIcon [4] != null) ? "null" : shieldIcon [4].tag, 0));
-		wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|{10}|{11}|{12}|{13}|{14}|{15}", GameManager.lastAsteroids, GameManager.totalAsteroids, GameManager.lastHits, GameManager.totalHits, GameManager.lastSatellites, GameManager.totalSatellites, GameManager.lastShuttles, GameManager.totalShuttles, GameManager.lastUFOs, GameManager.totalUFOs, GameManager.lastShots, GameManager.totalShots, GameManager.lastTime, GameManager.totalTime, challengeModeNum, UnityScript.Lang.UnityBuiltins.parseInt ((int)GameManager.opt_gamemode)));
+		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|", !(shieldIcon [0] != null) ? "null" : shieldIcon [0].tag, !(shieldIcon [1] != null) ? "null" : shieldIcon [1].tag, !(shieldIcon [2] != null) ? "null" : shieldIcon [2].tag, !(shieldIcon [3] != null) ? "null" : shieldIcon [3].tag, !(shieldIcon [4] != null) ? "null" : shieldIcon [4].tag, 0);
+		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|{10}|{11}|{12}|{13}|{14}|{15}", GameManager.lastAsteroids, GameManager.totalAsteroids, GameManager.lastHits, GameManager.totalHits, GameManager.lastSatellites, GameManager.totalSatellites, GameManager.lastShuttles, GameManager.totalShuttles, GameManager.lastUFOs, GameManager.totalUFOs, GameManager.lastShots, GameManager.totalShots, GameManager.lastTime, GameManager.totalTime, challengeModeNum, (int)GameManager.opt_gamemode);
 		UnityEngine.PlayerPrefs.SetString ("saveState", wls);
 		wls = string.Empty;
 		yu = 0;
 		// Each launcher record ends in "=". The reader's Split therefore leaves an empty last
 		// item, and its loops stop at length - 1.
-		for (; yu < UnityScript.Lang.Extensions.get_length (launchers); yu++)
+		for (; yu < launchers.Length; yu++)
 			if (launchers [yu])
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}=", yu, launchers [yu].transform.name, launchers [yu].transform.localPosition.x, launchers [yu].transform.localPosition.z, launchers [yu].transform.localEulerAngles.y, launchers [yu].launchCountdown, !launchers [yu].canLaunch ? 0 : 1, launchers [yu].myHSArrayNum, launchers [yu].myLevel));
-		if (UnityScript.Lang.Extensions.get_length (wls) > 0)
+				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}=", yu, launchers [yu].transform.name, launchers [yu].transform.localPosition.x, launchers [yu].transform.localPosition.z, launchers [yu].transform.localEulerAngles.y, launchers [yu].launchCountdown, !launchers [yu].canLaunch ? 0 : 1, launchers [yu].myHSArrayNum, launchers [yu].myLevel);
+		if (wls.Length > 0)
 			UnityEngine.PlayerPrefs.SetString ("saveStateLaunchers", wls);
 		wls = string.Empty;
 		yu = 0;
 		// Every hotspot is written, in array order, so the loader can put each record back by the
 		// index in its first field.
-		for (; yu < UnityScript.Lang.Extensions.get_length (launcherHS); yu++)
-			wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}=", yu, !launcherHS [yu].amUsed ? 0 : 1, !launcherHS [yu].myRubble.active ? 0 : 1));
-		if (UnityScript.Lang.Extensions.get_length (wls) > 0)
+		for (; yu < launcherHS.Length; yu++)
+			wls += string.Format ("{0}|{1}|{2}=", yu, !launcherHS [yu].amUsed ? 0 : 1, !launcherHS [yu].myRubble.active ? 0 : 1);
+		if (wls.Length > 0)
 			UnityEngine.PlayerPrefs.SetString ("saveStateLauncherHS", wls);
 		wls = string.Empty;
 		yu = 0;
@@ -1965,9 +1965,9 @@ public class LevelManager : MonoBehaviour
 		for (; yu < asteroids.Count; yu++)
 			if (asteroids [yu]) {
 				ast_temp = asteroids [yu];
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}=", ast_temp.transform.position.x, ast_temp.transform.position.z, ast_temp.myImage.transform.eulerAngles.y, ast_temp.transform.name, ast_temp.size, ast_temp.meshNum, ast_temp.mySpeed));
+				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}=", ast_temp.transform.position.x, ast_temp.transform.position.z, ast_temp.myImage.transform.eulerAngles.y, ast_temp.transform.name, ast_temp.size, ast_temp.meshNum, ast_temp.mySpeed);
 			}
-		if (UnityScript.Lang.Extensions.get_length (wls) > 0)
+		if (wls.Length > 0)
 			UnityEngine.PlayerPrefs.SetString ("saveStateAsteroids", wls);
 		wls = string.Empty;
 		string sd = null;
@@ -1980,9 +1980,9 @@ public class LevelManager : MonoBehaviour
 				if (rocket_temp.myTarget)
 					sd = rocket_temp.myTarget.name; else
 					sd = "null";
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", rocket_temp.transform.position.x, rocket_temp.transform.position.z, rocket_temp.transform.eulerAngles.y, sd, rocket_temp.transform.localScale.x, rocket_temp.myType));
+				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", rocket_temp.transform.position.x, rocket_temp.transform.position.z, rocket_temp.transform.eulerAngles.y, sd, rocket_temp.transform.localScale.x, rocket_temp.myType);
 			}
-		if (UnityScript.Lang.Extensions.get_length (wls) > 0)
+		if (wls.Length > 0)
 			UnityEngine.PlayerPrefs.SetString ("saveStateRockets", wls);
 		wls = string.Empty;
 		yu = 0;
@@ -1992,37 +1992,37 @@ public class LevelManager : MonoBehaviour
 				if (laser_temp.myTarget)
 					sd = laser_temp.myTarget.name; else
 					sd = "null";
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", laser_temp.transform.position.x, laser_temp.transform.position.z, laser_temp.transform.eulerAngles.y, sd, laser_temp.transform.localScale.x, laser_temp.myLasers [0].transform.localScale.z));
+				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", laser_temp.transform.position.x, laser_temp.transform.position.z, laser_temp.transform.eulerAngles.y, sd, laser_temp.transform.localScale.x, laser_temp.myLasers [0].transform.localScale.z);
 			}
-		if (UnityScript.Lang.Extensions.get_length (wls) > 0)
+		if (wls.Length > 0)
 			UnityEngine.PlayerPrefs.SetString ("saveStateLasers", wls);
 		// The satellite, UFO and shuttle are written as root yaw followed by the child's local x,
 		// z and yaw. The loader reads them back at indices 0–3.
 		if (GameObject.Find ("SatelliteRoot")) {
 			wls = string.Empty;
 			ft = GameObject.Find ("SatelliteRoot").transform;
-			wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|", ft.eulerAngles.y));
+			wls += string.Format ("{0}|", ft.eulerAngles.y);
 			ft = ft.Find ("Satellite");
 			if (ft)
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y));
+				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
 			UnityEngine.PlayerPrefs.SetString ("saveStateSatellite", wls);
 		}
 		if (GameObject.Find ("UFORoot")) {
 			wls = string.Empty;
 			ft = GameObject.Find ("UFORoot").transform;
-			wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|", ft.eulerAngles.y));
+			wls += string.Format ("{0}|", ft.eulerAngles.y);
 			ft = ft.Find ("UFO");
 			if (ft)
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y));
+				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
 			UnityEngine.PlayerPrefs.SetString ("saveStateUFO", wls);
 		}
 		if (GameObject.Find ("ShuttleRoot")) {
 			wls = string.Empty;
 			ft = GameObject.Find ("ShuttleRoot").transform;
-			wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|", ft.eulerAngles.y));
+			wls += string.Format ("{0}|", ft.eulerAngles.y);
 			ft = ft.Find ("Shuttle");
 			if (ft)
-				wls = RuntimeServices.op_Addition (wls, string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y));
+				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
 			UnityEngine.PlayerPrefs.SetString ("saveStateShuttle", wls);
 		}
 		return true;
@@ -2050,13 +2050,13 @@ public class LevelManager : MonoBehaviour
 		form.AddField ("waves", GameManager.lastWaveNum);
 		form.AddField ("name", GameManager.opt_name);
 		form.AddField ("userid", GameManager.userid);
-		form.AddField ("mode", UnityScript.Lang.UnityBuiltins.parseInt ((int)GameManager.opt_gamemode).ToString ());
+		form.AddField ("mode", ((int)GameManager.opt_gamemode).ToString ());
 		Debug.Log ("Posting score");
 		WWW www = new WWW (highscore_url, form);
 		while (!(timer <= 0) && !www.isDone) {
 			yield return null;
 			timer -= Time.deltaTime;
-			Debug.Log (RuntimeServices.op_Addition ("Timer: ", timer));
+			Debug.Log ("Timer: " + timer);
 		}
 		if (!www.isDone || www.text != "ok") {
 			GameManager.scoreMessage = "Error saving score!";
