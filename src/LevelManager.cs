@@ -162,49 +162,13 @@ public class LevelManager : MonoBehaviour
 	private float zoomInAmount = 62f;
 	private float startCamZoom;
 	private float camRotSpeed = 1f;
-	private bool flasgUpSound = true;
+	private bool flagUpSound = true;
 	private Collider[] colls;
 	private bool amMoving;
 	private Vector3 DragStart;
 	private Vector3 DragDelta;
 	private int DragX = 12;
 	private int DragY = 8;
-
-	/// <summary>
-	/// Repeats the field initializers, so both must be kept the same.
-	/// </summary>
-	public LevelManager ()
-	{
-		bigMessage = string.Empty;
-		topY = 70;
-		population = 1000000;
-		resources = 100f;
-		resourceInc = 1f;
-		launchPadSpots = 10;
-		num_asteroids_percentage = 1f;
-		asteroidTimeStep = 3f;
-		asteroids = new List<Asteroid>();
-		asteroidsC = new List<AsteroidChallenge>();
-		rockets = new List<Rocket>();
-		lasers = new List<Laser>();
-		selectorMask = -1;
-		selectorMaskFlags = -1;
-		selectorMaskNoFlags = -1;
-		selectorMaskHotSpots = -1;
-		hitArea = 3f;
-		shopPosX = -310;
-		topDivider = 120;
-		newTimeSpeed = 1f;
-		canFireTower = true;
-		textLoading = "Loading...";
-		amZoomed = true;
-		zoomOutAmount = 72f;
-		zoomInAmount = 62f;
-		camRotSpeed = 1f;
-		flasgUpSound = true;
-		DragX = 12;
-		DragY = 8;
-	}
 
 	/// <summary>
 	/// Sets up the singleton and the starting run state. New games use the mode rules:
@@ -321,10 +285,9 @@ public class LevelManager : MonoBehaviour
 					hotspot.parent = planet;
 					hotspot.name = name;
 					hotspot.localPosition = pos2;
-					float a = UnityBuiltins.parseFloat (spl [4]);
-					Vector3 b = hotspot.localEulerAngles;
-					b.y = a;
-					hotspot.localEulerAngles = b;
+					Vector3 angles = hotspot.localEulerAngles;
+					angles.y = UnityBuiltins.parseFloat (spl [4]);
+					hotspot.localEulerAngles = angles;
 					las = (Launcher)hotspot.GetComponent ("Launcher");
 					las.launchCountdown = UnityBuiltins.parseFloat (spl [5]);
 					// This is called once right after restoring launchCountdown, so the launcher's
@@ -356,52 +319,46 @@ public class LevelManager : MonoBehaviour
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateSatellite")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateSatellite").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [1], Vector3.zero, Quaternion.identity);
-				float r = UnityBuiltins.parseFloat (ret [0]);
-				Vector3 idx = hotspot.eulerAngles;
-				idx.y = r;
-				hotspot.eulerAngles = idx;
+				Vector3 angles = hotspot.eulerAngles;
+				angles.y = UnityBuiltins.parseFloat (ret [0]);
+				hotspot.eulerAngles = angles;
 				hotspot.name = "SatelliteRoot";
 				hotspot = hotspot.Find ("Satellite");
 				if (hotspot) {
 					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
-					float r2 = UnityBuiltins.parseFloat (ret [3]);
-					Vector3 idx2 = hotspot.localEulerAngles;
-					idx2.y = r2;
-					hotspot.localEulerAngles = idx2;
+					angles = hotspot.localEulerAngles;
+					angles.y = UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localEulerAngles = angles;
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateUFO")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateUFO").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [0], Vector3.zero, Quaternion.identity);
-				float r2 = UnityBuiltins.parseFloat (ret [0]);
-				Vector3 idx = hotspot.eulerAngles;
-				idx.y = r2;
-				hotspot.eulerAngles = idx;
+				Vector3 angles = hotspot.eulerAngles;
+				angles.y = UnityBuiltins.parseFloat (ret [0]);
+				hotspot.eulerAngles = angles;
 				hotspot.name = "UFORoot";
 				hotspot = GameObject.Find ("UFO").transform;
 				if (hotspot) {
 					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
-					r2 = UnityBuiltins.parseFloat (ret [3]);
-					idx = hotspot.localEulerAngles;
-					idx.y = r2;
-					hotspot.localEulerAngles = idx;
+					angles = hotspot.localEulerAngles;
+					angles.y = UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localEulerAngles = angles;
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateShuttle")) {
 				ret = UnityEngine.PlayerPrefs.GetString ("saveStateShuttle").Split ("|"[0]);
 				hotspot = (Transform)Instantiate (specialItems [2], Vector3.zero, Quaternion.identity);
-				float r2 = UnityBuiltins.parseFloat (ret [0]);
-				Vector3 idx = hotspot.eulerAngles;
-				idx.y = r2;
-				hotspot.eulerAngles = idx;
+				Vector3 angles = hotspot.eulerAngles;
+				angles.y = UnityBuiltins.parseFloat (ret [0]);
+				hotspot.eulerAngles = angles;
 				hotspot.name = "ShuttleRoot";
 				hotspot = GameObject.Find ("Shuttle").transform;
 				if (hotspot) {
 					hotspot.localPosition = new Vector3 (UnityBuiltins.parseFloat (ret [1]), 0, UnityBuiltins.parseFloat (ret [2]));
-					r2 = UnityBuiltins.parseFloat (ret [3]);
-					idx = hotspot.localEulerAngles;
-					idx.y = r2;
-					hotspot.localEulerAngles = idx;
+					angles = hotspot.localEulerAngles;
+					angles.y = UnityBuiltins.parseFloat (ret [3]);
+					hotspot.localEulerAngles = angles;
 				}
 			}
 			if (UnityEngine.PlayerPrefs.HasKey ("saveStateRockets")) {
@@ -414,8 +371,8 @@ public class LevelManager : MonoBehaviour
 					if (spl.Length > 5) {
 						if (spl [5] == "Nuke")
 							hotspot = (Transform)Instantiate (nuke, pos, Quaternion.identity);else if (spl [5] == "Homing")
-							hotspot = (Transform)Instantiate ((Transform)Resources.Load ("Rocket_Homing", typeof(Transform)), pos, Quaternion.identity);else if (spl [5] == "Medium")
-							hotspot = (Transform)Instantiate ((Transform)Resources.Load ("Rocket_Medium", typeof(Transform)), pos, Quaternion.identity);
+							hotspot = (Transform)Instantiate (Resources.Load ("Rocket_Homing", typeof(Transform)), pos, Quaternion.identity);else if (spl [5] == "Medium")
+							hotspot = (Transform)Instantiate (Resources.Load ("Rocket_Medium", typeof(Transform)), pos, Quaternion.identity);
 							else	hotspot = (Transform)Instantiate (rocket, pos, Quaternion.identity);
 					} else {
 						hotspot = (Transform)Instantiate (rocket, pos, Quaternion.identity);
@@ -503,16 +460,9 @@ public class LevelManager : MonoBehaviour
 		moonOrbit.Rotate (Vector3.up * Time.deltaTime * 10);
 		moonOrbit.Rotate (Vector3.forward * Time.deltaTime * -15);
 		moon.LookAt (new Vector3 (0f, 100000, 0f));
-		Transform ft;
-		int i;
-		int j;
-		int y;
-		int kj;
-		int ff;
-		float fe = 0;
-		Vector3 fup = moonCollider.position;
-		fup.y = fe;
-		moonCollider.position = fup;
+		Vector3 colliderPos = moonCollider.position;
+		colliderPos.y = 0;
+		moonCollider.position = colliderPos;
 		if (!gameStart)
 			return;
 		startCamZoom = Mathf.Clamp (startCamZoom + Input.GetAxis ("Mouse ScrollWheel") * camRotSpeed, zoomInAmount, zoomOutAmount);
@@ -520,8 +470,8 @@ public class LevelManager : MonoBehaviour
 		if (shield.active)
 			shield.transform.Rotate (Vector3.up * Time.deltaTime * 2);
 		if (specialItem) if (!(specialItemCountdown >= 0)) {
-			ft = (Transform)Instantiate (specialItem, Vector3.zero, Quaternion.identity);
-			ft.name = string.Format ("{0}Root", specialItem.name);
+			Transform craft = (Transform)Instantiate (specialItem, Vector3.zero, Quaternion.identity);
+			craft.name = string.Format ("{0}Root", specialItem.name);
 			specialItem = null;
 		}else	specialItemCountdown -= Time.deltaTime;
 		if ((GameManager.opt_gamemode != GameModes.InstantDeath) && !(nextPopulation >= Time.time)) {
@@ -539,10 +489,9 @@ public class LevelManager : MonoBehaviour
 			// wave change starts when the last asteroid spawns, not when it dies, and
 			// incrementWave then waits for the lists to empty.
 			if (!(asteroidCountdown >= 0) && num_asteroids_countdown > 0) {
-				int a = UnityEngine.Random.Range (0, 359);
-				Vector3 ref1 = asteroidRangePos.parent.localEulerAngles;
-				ref1.y = a;
-				asteroidRangePos.parent.localEulerAngles = ref1;
+				Vector3 angles = asteroidRangePos.parent.localEulerAngles;
+				angles.y = UnityEngine.Random.Range (0, 359);
+				asteroidRangePos.parent.localEulerAngles = angles;
 				Instantiate (asteroid [UnityEngine.Random.Range (0, wave_AsteroidTypes [wave - 1])], asteroidRangePos.position, Quaternion.identity);
 				asteroidCountdown = UnityEngine.Random.Range (asteroidTimeStep, asteroidTimeStep * 1.3f);
 				num_asteroids++;
@@ -561,19 +510,18 @@ public class LevelManager : MonoBehaviour
 					wave_ResourceCap [wave - 1] = wave_ResourceCap [wave - 1] - 1;
 				}
 			}
-			for (i = 0; i < asteroids.Count; i++)
+			for (int i = 0; i < asteroids.Count; i++)
 				if (!asteroids [i])
 					asteroids.RemoveAt (i--); else
 					asteroids [i].doUpdate ();
 		} else {
-			j = 0;
-			for (; j < asteroidsC.Count; j++)
-				if (!asteroidsC [j]) {
-					asteroidsC.RemoveAt (j--);
+			for (int i = 0; i < asteroidsC.Count; i++)
+				if (!asteroidsC [i]) {
+					asteroidsC.RemoveAt (i--);
 					if (asteroidsC.Count == 0)
 						StartCoroutine (incrementWave ());
 				} else
-					asteroidsC [j].doUpdate ();
+					asteroidsC [i].doUpdate ();
 		}
 		// The placement flags are shown whenever resources reach the cost of a launcher, which is
 		// 100.
@@ -581,21 +529,20 @@ public class LevelManager : MonoBehaviour
 			setFlags (true);
 		// canFireTower is true if any launcher is ready. OnGUI uses it to pick the crosshair.
 		canFireTower = false;
-		for (y = 0; y < launchers.Length; y++)
-			if (launchers [y]) {
-				canFireTower = canFireTower || launchers [y].canLaunch;
-				launchers [y].fireCountdown ();
+		for (int i = 0; i < launchers.Length; i++)
+			if (launchers [i]) {
+				canFireTower = canFireTower || launchers [i].canLaunch;
+				launchers [i].fireCountdown ();
 			}
-		for (kj = 0; kj < rockets.Count; kj++)
-			if (!rockets [kj])
-				rockets.RemoveAt (kj--); else
-				rockets [kj].doUpdate ();
+		for (int i = 0; i < rockets.Count; i++)
+			if (!rockets [i])
+				rockets.RemoveAt (i--); else
+				rockets [i].doUpdate ();
 		if (lasers.Count > 0) {
-			ff = 0;
-			for (; ff < lasers.Count; ff++)
-				if (!lasers [ff])
-					lasers.RemoveAt (ff--); else
-					lasers [ff].doUpdate ();
+			for (int i = 0; i < lasers.Count; i++)
+				if (!lasers [i])
+					lasers.RemoveAt (i--); else
+					lasers [i].doUpdate ();
 		}
 	}
 
@@ -628,23 +575,22 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual void fireAtTarget (Transform target)
 	{
-		float fe = 1000f;
-		float da = 0;
-		Launcher cl = null;
+		float nearestDist = 1000f;
+		Launcher nearest = null;
 		for (int i = 0; i < launchers.Length; i++)
 			if (launchers [i] && launchers [i].canLaunch) {
-				da = Vector3.Distance (target.position, launchers [i].myFirePos.position);
-				if (!(da >= fe)) {
-					fe = da;
-					cl = launchers [i];
+				float dist = Vector3.Distance (target.position, launchers [i].myFirePos.position);
+				if (!(dist >= nearestDist)) {
+					nearestDist = dist;
+					nearest = launchers [i];
 				}
 			}
-		if (cl) {
+		if (nearest) {
 			SoundManager.playSound (0, 1);
 			target.SendMessage ("flash");
 			GameManager.lastShots = GameManager.lastShots + 1;
 			GameManager.totalShots = GameManager.totalShots + 1;
-			cl.StartCoroutine (cl.fire (target));
+			nearest.StartCoroutine (nearest.fire (target));
 		}
 	}
 
@@ -666,11 +612,9 @@ public class LevelManager : MonoBehaviour
 	public virtual Transform spawnLauncher (Transform where, HotSpotTrigger hs)
 	{
 		if ((launchPads < launchers.Length) && !(resources < 100f)) {
-			Launcher launch = null;
-			Transform l = null;
-			l = (Transform)Instantiate (missileLauncher, where.position, where.rotation);
+			Transform l = (Transform)Instantiate (missileLauncher, where.position, where.rotation);
 			l.parent = planet;
-			launch = (Launcher)l.GetComponent ("Launcher");
+			Launcher launch = (Launcher)l.GetComponent ("Launcher");
 			launch.myHotSpot = hs;
 			hs.myLauncherScript = launch;
 			launch.myHSArrayNum = hs.myArrayNum;
@@ -708,16 +652,16 @@ public class LevelManager : MonoBehaviour
 	public virtual void setFlags (bool state)
 	{
 		if (!state) {
-			flasgUpSound = false;
+			flagUpSound = false;
 			selectorMask = selectorMaskNoFlags;
 		} else
 			selectorMask = selectorMaskFlags;
 		for (int i = 0; i < launcherHS.Length; i++)
 			if (launcherHS [i]) {
 				launcherHS [i].StartCoroutine (launcherHS [i].showFlag (state));
-				if (!flasgUpSound) 	if (state) {
+				if (!flagUpSound) 	if (state) {
 					SoundManager.playSound (8, 5);
-					flasgUpSound = true;
+					flagUpSound = true;
 				}
 			}
 	}
@@ -749,18 +693,17 @@ public class LevelManager : MonoBehaviour
 		while (helpPause) {
 			yield return null;
 		}
-		string fe = help;
-		if (fe == "asteroids") {
+		if (help == "asteroids") {
 			helpImage = (Texture2D)Resources.Load ("help/help_asteroids", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - helpImage.width / 2, Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstAsteroids = false;
-		} else if (fe == "rubble") {
+		} else if (help == "rubble") {
 			helpImage = (Texture2D)Resources.Load ("help/help_rubble", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - helpImage.width / 2, Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstRubble = false;
-		} else if (fe == "resources") {
+		} else if (help == "resources") {
 			helpImage = (Texture2D)Resources.Load ("help/help_resources", typeof(Texture2D));
 			if (Screen.height > 320)
 				helpPosition = new Rect (Screen.width / 2, 90, helpImage.width, helpImage.height);
@@ -768,22 +711,22 @@ public class LevelManager : MonoBehaviour
 				helpPosition = new Rect (Screen.width / 2, 20, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstResources = false;
-		} else if (fe == "satellite") {
+		} else if (help == "satellite") {
 			helpImage = (Texture2D)Resources.Load ("help/help_satellites", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - (helpImage.width / 2), Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstSatellite = false;
-		} else if (fe == "ufo") {
+		} else if (help == "ufo") {
 			helpImage = (Texture2D)Resources.Load ("help/help_ufos", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - helpImage.width / 2, Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstUFO = false;
-		} else if (fe == "shuttle") {
+		} else if (help == "shuttle") {
 			helpImage = (Texture2D)Resources.Load ("help/help_shuttles", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - (helpImage.width / 2), Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstShuttle = false;
-		} else if (fe == "shop") {
+		} else if (help == "shop") {
 			helpImage = (Texture2D)Resources.Load ("help/help_shop", typeof(Texture2D));
 			if (Screen.height > 320)
 				helpPosition = new Rect (menuScreenPos.x - helpImage.width, Screen.height - menuScreenPos.y, helpImage.width, helpImage.height);
@@ -791,17 +734,17 @@ public class LevelManager : MonoBehaviour
 				helpPosition = new Rect (Screen.width / 2 - helpImage.width / 2, Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstShop = false;
-		} else if (fe == "moon") {
+		} else if (help == "moon") {
 			helpImage = (Texture2D)Resources.Load ("help/help_moon", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - (helpImage.width / 2), Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstMoon = false;
-		} else if (fe == "challenge") {
+		} else if (help == "challenge") {
 			helpImage = (Texture2D)Resources.Load ("help/help_challenge", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - (helpImage.width / 2), Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
 			GameManager.firstChallenge = false;
-		} else if (fe == "upgrade") {
+		} else if (help == "upgrade") {
 			helpImage = (Texture2D)Resources.Load ("help/help_upgrade", typeof(Texture2D));
 			helpPosition = new Rect (Screen.width / 2 - (helpImage.width / 2), Screen.height / 2 - helpImage.height / 2, helpImage.width, helpImage.height);
 			helpPause = true;
@@ -929,12 +872,12 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual bool freeSpaceShield ()
 	{
-		bool jf = !shieldIcon [0];
-		jf = jf || !shieldIcon [1];
-		jf = jf || !shieldIcon [2];
-		jf = jf || !shieldIcon [3];
-		jf = jf || !shieldIcon [4];
-		return jf;
+		bool free = !shieldIcon [0];
+		free = free || !shieldIcon [1];
+		free = free || !shieldIcon [2];
+		free = free || !shieldIcon [3];
+		free = free || !shieldIcon [4];
+		return free;
 	}
 
 	/// <summary>
@@ -946,10 +889,9 @@ public class LevelManager : MonoBehaviour
 	{
 		planetHitTest = true;
 		planetHitGlow.enabled = true;
-		int e;
-		e = UnityEngine.Random.Range (10000 * asteroidSize, 150000 * asteroidSize);
-		population = Mathf.Clamp (population - e, 0, 10000000);
-		StartCoroutine (showMessage (string.Format (" {0} Population killed by impact!", e), 8f, false));
+		int killed = UnityEngine.Random.Range (10000 * asteroidSize, 150000 * asteroidSize);
+		population = Mathf.Clamp (population - killed, 0, 10000000);
+		StartCoroutine (showMessage (string.Format (" {0} Population killed by impact!", killed), 8f, false));
 		num_hits = num_hits + 1;
 		iTween.ShakePosition (Camera.main.gameObject, iTween.Hash("y", 0.4f, "x", 0.4f, "time", 1.2f));
 		Quaternion rot = Quaternion.LookRotation (pos, Vector3.zero);
@@ -971,20 +913,20 @@ public class LevelManager : MonoBehaviour
 			SoundManager.playSound (7, 1.2f);
 		}
 		// Rubble goes on the hotspot nearest the blast.
-		float d = 9999;
-		float de = 0;
-		HotSpotTrigger ht = null;
+		float nearestDist = 9999;
+		float dist = 0;
+		HotSpotTrigger nearest = null;
 		int m = 0;
 		while (m < launcherHS.Length) {
-			de = Vector3.Distance (launcherHS [m].transform.position, pos);
-			if (de < d) {
-				ht = launcherHS [m];
-				d = de;
+			dist = Vector3.Distance (launcherHS [m].transform.position, pos);
+			if (dist < nearestDist) {
+				nearest = launcherHS [m];
+				nearestDist = dist;
 			}
 			m++;
 		}
-		if (ht)
-			ht.StartCoroutine (ht.rubbleFromAsteroid ());
+		if (nearest)
+			nearest.StartCoroutine (nearest.rubbleFromAsteroid ());
 		yield return new WaitForSeconds(0.1f);
 		planetHitGlow.enabled = false;
 		yield return new WaitForSeconds(1.1f);
@@ -998,10 +940,9 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual void moonHit (int asteroidSize, Vector3 pos)
 	{
-		int k;
-		k = UnityEngine.Random.Range (10 * asteroidSize, 25 * asteroidSize);
-		resources = Mathf.Clamp (resources - k, 0, 10000000);
-		StartCoroutine (showMessage (string.Format (" {0} Resources Lost due to Moon Explosion!", k), 8f, false));
+		int lost = UnityEngine.Random.Range (10 * asteroidSize, 25 * asteroidSize);
+		resources = Mathf.Clamp (resources - lost, 0, 10000000);
+		StartCoroutine (showMessage (string.Format (" {0} Resources Lost due to Moon Explosion!", lost), 8f, false));
 		num_hits = num_hits + 1;
 		iTween.ShakePosition (Camera.main.gameObject, iTween.Hash("y", 0.2f, "x", 0.2f, "time", 1.2f));
 		Quaternion rot = Quaternion.LookRotation (pos, Vector3.zero);
@@ -1042,11 +983,11 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public virtual void buyWeapon (int id)
 	{
-		int ab = shieldIcon.Length;
+		int freeSlots = shieldIcon.Length;
 		for (int i = 0; i < shieldIcon.Length; i++)
 			if (shieldIcon [i] != null)
-				ab--;
-		if (ab == 0) {
+				freeSlots--;
+		if (freeSlots == 0) {
 			clickTime = Time.realtimeSinceStartup + 0.2f;
 			return;
 		}
@@ -1081,11 +1022,10 @@ public class LevelManager : MonoBehaviour
 		resources = resources + (costShopItems [id] / 2);
 		numShopItems [id] = numShopItems [id] - 1;
 		string tag = string.Empty;
-		int rg = id;
-		if (rg == 0)
-			tag = "NukeIcon";else if (rg == 1)
-			tag = "ShieldIcon";else if (rg == 2)
-			tag = "LaserIcon";else if (rg == 3)
+		if (id == 0)
+			tag = "NukeIcon";else if (id == 1)
+			tag = "ShieldIcon";else if (id == 2)
+			tag = "LaserIcon";else if (id == 3)
 			tag = "UberIcon";
 		for (int i = 0; i < shieldIcon.Length; i++)
 			if (shieldIcon [i] && (shieldIcon [i].CompareTag (tag))) {
@@ -1314,10 +1254,10 @@ public class LevelManager : MonoBehaviour
 				GUI.Label (new Rect (235, 258, 100, 30), launcher_UpgradeCosts [upgradeLauncherScript.myLevel].ToString (), "ShopRedLeft");
 				if (!((launcher_UpgradeCosts [upgradeLauncherScript.myLevel]) <= resources))
 					GUI.Label (new Rect (10, 50, 260, 200), "Sorry, you don't have enough resources to upgrade this tower!\n\nGo destroy more asteroids and come back later!", "buttonUpgradeMessage");else {
-					int y = (upgradeLauncherScript.myLevel) + 1;
-					if (y == 1)
-						GUI.Label (new Rect (10, 70, 260, 150), "Upgrade this tower to LEVEL 2!\n\nNew Ability:\nFaster launch times!", "buttonUpgradeMessage");else if (y == 2)
-						GUI.Label (new Rect (10, 70, 260, 150), "Upgrade this tower to LEVEL 3!\n\nNew Ability:\nNew re-targeting rockets!", "buttonUpgradeMessage");else if (y == 3)
+					int nextLevel = upgradeLauncherScript.myLevel + 1;
+					if (nextLevel == 1)
+						GUI.Label (new Rect (10, 70, 260, 150), "Upgrade this tower to LEVEL 2!\n\nNew Ability:\nFaster launch times!", "buttonUpgradeMessage");else if (nextLevel == 2)
+						GUI.Label (new Rect (10, 70, 260, 150), "Upgrade this tower to LEVEL 3!\n\nNew Ability:\nNew re-targeting rockets!", "buttonUpgradeMessage");else if (nextLevel == 3)
 						GUI.Label (new Rect (10, 70, 260, 160), "Upgrade this tower to LEVEL 4!\n\nNew Ability:\nShoots 2x re-targeting rockets!", "buttonUpgradeMessage");
 					if (GUI.Button (new Rect (90, 210, 120, 40), "UPGRADE", "buttonShop")) {
 						SoundManager.playSound (0, 1);
@@ -1729,10 +1669,8 @@ public class LevelManager : MonoBehaviour
 	public virtual void AddPickup (string pickup, Vector3 location)
 	{
 		SoundManager.playSound (2, 0.55f);
-		int i = 0;
 		if (pickup == "UFO") {
-			i = 0;
-			for (; i < shieldIcon.Length; i++)
+			for (int i = 0; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (nukeIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1741,8 +1679,7 @@ public class LevelManager : MonoBehaviour
 					i = 1000;
 				}
 		} else if (pickup == "Satellite") {
-			i = 0;
-			for (; i < shieldIcon.Length; i++)
+			for (int i = 0; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (shieldIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1751,8 +1688,7 @@ public class LevelManager : MonoBehaviour
 					i = 1000;
 				}
 		} else if (pickup == "Shuttle") {
-			i = 0;
-			for (; i < shieldIcon.Length; i++)
+			for (int i = 0; i < shieldIcon.Length; i++)
 				if (!shieldIcon [i]) {
 					shieldIcon [i] = (Transform)Instantiate (laserIconPrefab, location, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
@@ -1785,10 +1721,9 @@ public class LevelManager : MonoBehaviour
 	public virtual void doStuff (Vector2 touchPos)
 	{
 		rayy = myCam.ScreenPointToRay (new Vector3 (touchPos.x, touchPos.y, 0));
-		float pi = 0;
-		Vector3 xc = rayy.origin;
-		xc.y = pi;
-		rayy.origin = xc;
+		Vector3 origin = rayy.origin;
+		origin.y = 0;
+		rayy.origin = origin;
 		colls = Physics.OverlapSphere (rayy.origin, 3, selectorMask.value);
 		if (colls.Length > 0) {
 			DragStart = Vector3.zero;
@@ -1843,8 +1778,7 @@ public class LevelManager : MonoBehaviour
 	public virtual void loadGameState ()
 	{
 		if (UnityEngine.PlayerPrefs.HasKey ("saveState")) {
-			string kf = UnityEngine.PlayerPrefs.GetString ("saveState");
-			string[] spl = kf.Split ("|"[0]);
+			string[] spl = UnityEngine.PlayerPrefs.GetString ("saveState").Split ("|"[0]);
 			population = UnityBuiltins.parseInt (spl [1]);
 			nextPopulation = Time.time + UnityBuiltins.parseFloat (spl [2]);
 			resources = UnityBuiltins.parseFloat (spl [3]);
@@ -1873,21 +1807,21 @@ public class LevelManager : MonoBehaviour
 			// are rebuilt from them rather than saved on their own. Each icon is named by its slot
 			// index because doStuff parses that name to find the slot.
 			for (int i = 0; i < shieldIconPos.Length; i++) {
-				string wg = spl [20 + i];
-				if (wg == "ShieldIcon") {
+				string iconTag = spl [20 + i];
+				if (iconTag == "ShieldIcon") {
 					shieldIcon [i] = (Transform)Instantiate (shieldIconPrefab, shieldIconPos [i].position, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
 					numShopItems [1] = numShopItems [1] + 1;
-				} else if (wg == "NukeIcon") {
+				} else if (iconTag == "NukeIcon") {
 					shieldIcon [i] = (Transform)Instantiate (nukeIconPrefab, shieldIconPos [i].position, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
 					numShopItems [0] = numShopItems [0] + 1;
-				} else if (wg == "LaserIcon") {
+				} else if (iconTag == "LaserIcon") {
 					shieldIcon [i] = (Transform)Instantiate (laserIconPrefab, shieldIconPos [i].position, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
 					numShopItems [2] = numShopItems [2] + 1;
 				}
-                  else if   (wg == "UberIcon") {
+                  else if   (iconTag == "UberIcon") {
 					shieldIcon [i] = (Transform)Instantiate (uberIconPrefab, shieldIconPos [i].position, Quaternion.identity);
 					shieldIcon [i].name = i.ToString ();
 					numShopItems [3] = numShopItems [3] + 1;
@@ -1928,102 +1862,96 @@ public class LevelManager : MonoBehaviour
 		// A finished run is never written, so resuming after a win or loss is not possible.
 		if (gameOver || gameWon)
 			return false; // no save if end of game
-		string wls = string.Empty;
-		int yu = 0;
-		Transform ft = null;
+		string record = string.Empty;
+		Transform craft = null;
 		// Old keys are cleared first. A list that is empty now is not written below, and a stale
 		// copy would otherwise be restored with it.
 		GameManager.inst.deleteSavedGameData ();
-		wls = string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", GameManager.version, population, nextPopulation - Time.time, resources, wave, gameTime, launchPads, num_asteroids, num_asteroids_countdown, num_asteroids_to_kill);
-		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", num_hits, num_launchers, asteroidCountdown, asteroidTimeStep, shield.transform.localScale.x, specialItemCountdown, !shield.active ? 0 : 1, GameManager.lastScore, wave_Specials [wave - 1], wave_ResourceCap [wave - 1]);
+		record = string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", GameManager.version, population, nextPopulation - Time.time, resources, wave, gameTime, launchPads, num_asteroids, num_asteroids_countdown, num_asteroids_to_kill);
+		record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|", num_hits, num_launchers, asteroidCountdown, asteroidTimeStep, shield.transform.localScale.x, specialItemCountdown, !shield.active ? 0 : 1, GameManager.lastScore, wave_Specials [wave - 1], wave_ResourceCap [wave - 1]);
 		// One entry per icon slot, written as its tag or "null". Slots 0–4 are assumed to exist.
 		// The trailing 0 fills position 25, which the loader skips.
-		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|", !(shieldIcon [0] != null) ? "null" : shieldIcon [0].tag, !(shieldIcon [1] != null) ? "null" : shieldIcon [1].tag, !(shieldIcon [2] != null) ? "null" : shieldIcon [2].tag, !(shieldIcon [3] != null) ? "null" : shieldIcon [3].tag, !(shieldIcon [4] != null) ? "null" : shieldIcon [4].tag, 0);
-		wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|{10}|{11}|{12}|{13}|{14}|{15}", GameManager.lastAsteroids, GameManager.totalAsteroids, GameManager.lastHits, GameManager.totalHits, GameManager.lastSatellites, GameManager.totalSatellites, GameManager.lastShuttles, GameManager.totalShuttles, GameManager.lastUFOs, GameManager.totalUFOs, GameManager.lastShots, GameManager.totalShots, GameManager.lastTime, GameManager.totalTime, challengeModeNum, (int)GameManager.opt_gamemode);
-		UnityEngine.PlayerPrefs.SetString ("saveState", wls);
-		wls = string.Empty;
-		yu = 0;
+		record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|", !(shieldIcon [0] != null) ? "null" : shieldIcon [0].tag, !(shieldIcon [1] != null) ? "null" : shieldIcon [1].tag, !(shieldIcon [2] != null) ? "null" : shieldIcon [2].tag, !(shieldIcon [3] != null) ? "null" : shieldIcon [3].tag, !(shieldIcon [4] != null) ? "null" : shieldIcon [4].tag, 0);
+		record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}|{9}|{10}|{11}|{12}|{13}|{14}|{15}", GameManager.lastAsteroids, GameManager.totalAsteroids, GameManager.lastHits, GameManager.totalHits, GameManager.lastSatellites, GameManager.totalSatellites, GameManager.lastShuttles, GameManager.totalShuttles, GameManager.lastUFOs, GameManager.totalUFOs, GameManager.lastShots, GameManager.totalShots, GameManager.lastTime, GameManager.totalTime, challengeModeNum, (int)GameManager.opt_gamemode);
+		UnityEngine.PlayerPrefs.SetString ("saveState", record);
+		record = string.Empty;
 		// Each launcher record ends in "=". The reader's Split therefore leaves an empty last
 		// item, and its loops stop at length - 1.
-		for (; yu < launchers.Length; yu++)
-			if (launchers [yu])
-				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}=", yu, launchers [yu].transform.name, launchers [yu].transform.localPosition.x, launchers [yu].transform.localPosition.z, launchers [yu].transform.localEulerAngles.y, launchers [yu].launchCountdown, !launchers [yu].canLaunch ? 0 : 1, launchers [yu].myHSArrayNum, launchers [yu].myLevel);
-		if (wls.Length > 0)
-			UnityEngine.PlayerPrefs.SetString ("saveStateLaunchers", wls);
-		wls = string.Empty;
-		yu = 0;
+		for (int i = 0; i < launchers.Length; i++)
+			if (launchers [i])
+				record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|{8}=", i, launchers [i].transform.name, launchers [i].transform.localPosition.x, launchers [i].transform.localPosition.z, launchers [i].transform.localEulerAngles.y, launchers [i].launchCountdown, !launchers [i].canLaunch ? 0 : 1, launchers [i].myHSArrayNum, launchers [i].myLevel);
+		if (record.Length > 0)
+			UnityEngine.PlayerPrefs.SetString ("saveStateLaunchers", record);
+		record = string.Empty;
 		// Every hotspot is written, in array order, so the loader can put each record back by the
 		// index in its first field.
-		for (; yu < launcherHS.Length; yu++)
-			wls += string.Format ("{0}|{1}|{2}=", yu, !launcherHS [yu].amUsed ? 0 : 1, !launcherHS [yu].myRubble.active ? 0 : 1);
-		if (wls.Length > 0)
-			UnityEngine.PlayerPrefs.SetString ("saveStateLauncherHS", wls);
-		wls = string.Empty;
-		yu = 0;
+		for (int i = 0; i < launcherHS.Length; i++)
+			record += string.Format ("{0}|{1}|{2}=", i, !launcherHS [i].amUsed ? 0 : 1, !launcherHS [i].myRubble.active ? 0 : 1);
+		if (record.Length > 0)
+			UnityEngine.PlayerPrefs.SetString ("saveStateLauncherHS", record);
+		record = string.Empty;
 		// The asteroid name is saved because rockets and lasers store their target by name. On
 		// load, that name is searched for with GameObject.Find.
-		for (; yu < asteroids.Count; yu++)
-			if (asteroids [yu]) {
-				ast_temp = asteroids [yu];
-				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}=", ast_temp.transform.position.x, ast_temp.transform.position.z, ast_temp.myImage.transform.eulerAngles.y, ast_temp.transform.name, ast_temp.size, ast_temp.meshNum, ast_temp.mySpeed);
+		for (int i = 0; i < asteroids.Count; i++)
+			if (asteroids [i]) {
+				ast_temp = asteroids [i];
+				record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}|{6}=", ast_temp.transform.position.x, ast_temp.transform.position.z, ast_temp.myImage.transform.eulerAngles.y, ast_temp.transform.name, ast_temp.size, ast_temp.meshNum, ast_temp.mySpeed);
 			}
-		if (wls.Length > 0)
-			UnityEngine.PlayerPrefs.SetString ("saveStateAsteroids", wls);
-		wls = string.Empty;
-		string sd = null;
-		yu = 0;
-		for (; yu < rockets.Count; yu++)
-			if (rockets [yu]) {
-				rocket_temp = rockets [yu];
+		if (record.Length > 0)
+			UnityEngine.PlayerPrefs.SetString ("saveStateAsteroids", record);
+		record = string.Empty;
+		string targetName = null;
+		for (int i = 0; i < rockets.Count; i++)
+			if (rockets [i]) {
+				rocket_temp = rockets [i];
 				// "null" is written for a rocket with no target. On load, GameObject.Find gets no
 				// match for it and the rocket resumes without a target.
 				if (rocket_temp.myTarget)
-					sd = rocket_temp.myTarget.name; else
-					sd = "null";
-				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", rocket_temp.transform.position.x, rocket_temp.transform.position.z, rocket_temp.transform.eulerAngles.y, sd, rocket_temp.transform.localScale.x, rocket_temp.myType);
+					targetName = rocket_temp.myTarget.name; else
+					targetName = "null";
+				record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", rocket_temp.transform.position.x, rocket_temp.transform.position.z, rocket_temp.transform.eulerAngles.y, targetName, rocket_temp.transform.localScale.x, rocket_temp.myType);
 			}
-		if (wls.Length > 0)
-			UnityEngine.PlayerPrefs.SetString ("saveStateRockets", wls);
-		wls = string.Empty;
-		yu = 0;
-		for (; yu < lasers.Count; yu++)
-			if (lasers [yu]) {
-				laser_temp = lasers [yu];
+		if (record.Length > 0)
+			UnityEngine.PlayerPrefs.SetString ("saveStateRockets", record);
+		record = string.Empty;
+		for (int i = 0; i < lasers.Count; i++)
+			if (lasers [i]) {
+				laser_temp = lasers [i];
 				if (laser_temp.myTarget)
-					sd = laser_temp.myTarget.name; else
-					sd = "null";
-				wls += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", laser_temp.transform.position.x, laser_temp.transform.position.z, laser_temp.transform.eulerAngles.y, sd, laser_temp.transform.localScale.x, laser_temp.myLasers [0].transform.localScale.z);
+					targetName = laser_temp.myTarget.name; else
+					targetName = "null";
+				record += string.Format ("{0}|{1}|{2}|{3}|{4}|{5}=", laser_temp.transform.position.x, laser_temp.transform.position.z, laser_temp.transform.eulerAngles.y, targetName, laser_temp.transform.localScale.x, laser_temp.myLasers [0].transform.localScale.z);
 			}
-		if (wls.Length > 0)
-			UnityEngine.PlayerPrefs.SetString ("saveStateLasers", wls);
+		if (record.Length > 0)
+			UnityEngine.PlayerPrefs.SetString ("saveStateLasers", record);
 		// The satellite, UFO and shuttle are written as root yaw followed by the child's local x,
 		// z and yaw. The loader reads them back at indices 0–3.
 		if (GameObject.Find ("SatelliteRoot")) {
-			wls = string.Empty;
-			ft = GameObject.Find ("SatelliteRoot").transform;
-			wls += string.Format ("{0}|", ft.eulerAngles.y);
-			ft = ft.Find ("Satellite");
-			if (ft)
-				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
-			UnityEngine.PlayerPrefs.SetString ("saveStateSatellite", wls);
+			record = string.Empty;
+			craft = GameObject.Find ("SatelliteRoot").transform;
+			record += string.Format ("{0}|", craft.eulerAngles.y);
+			craft = craft.Find ("Satellite");
+			if (craft)
+				record += string.Format ("{0}|{1}|{2}", craft.localPosition.x, craft.localPosition.z, craft.localEulerAngles.y);
+			UnityEngine.PlayerPrefs.SetString ("saveStateSatellite", record);
 		}
 		if (GameObject.Find ("UFORoot")) {
-			wls = string.Empty;
-			ft = GameObject.Find ("UFORoot").transform;
-			wls += string.Format ("{0}|", ft.eulerAngles.y);
-			ft = ft.Find ("UFO");
-			if (ft)
-				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
-			UnityEngine.PlayerPrefs.SetString ("saveStateUFO", wls);
+			record = string.Empty;
+			craft = GameObject.Find ("UFORoot").transform;
+			record += string.Format ("{0}|", craft.eulerAngles.y);
+			craft = craft.Find ("UFO");
+			if (craft)
+				record += string.Format ("{0}|{1}|{2}", craft.localPosition.x, craft.localPosition.z, craft.localEulerAngles.y);
+			UnityEngine.PlayerPrefs.SetString ("saveStateUFO", record);
 		}
 		if (GameObject.Find ("ShuttleRoot")) {
-			wls = string.Empty;
-			ft = GameObject.Find ("ShuttleRoot").transform;
-			wls += string.Format ("{0}|", ft.eulerAngles.y);
-			ft = ft.Find ("Shuttle");
-			if (ft)
-				wls += string.Format ("{0}|{1}|{2}", ft.localPosition.x, ft.localPosition.z, ft.localEulerAngles.y);
-			UnityEngine.PlayerPrefs.SetString ("saveStateShuttle", wls);
+			record = string.Empty;
+			craft = GameObject.Find ("ShuttleRoot").transform;
+			record += string.Format ("{0}|", craft.eulerAngles.y);
+			craft = craft.Find ("Shuttle");
+			if (craft)
+				record += string.Format ("{0}|{1}|{2}", craft.localPosition.x, craft.localPosition.z, craft.localEulerAngles.y);
+			UnityEngine.PlayerPrefs.SetString ("saveStateShuttle", record);
 		}
 		return true;
 	}
