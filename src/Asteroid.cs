@@ -109,7 +109,7 @@ public class Asteroid : MonoBehaviour {
 			myDist = UnityEngine.Vector3.Distance(myT.position,newPosition);
 			if (myDist < 4f)
 			{
-				Transform explosion = ((Transform)Instantiate(myExplosion,myT.position,myT.rotation));
+				Instantiate(myExplosion,myT.position,myT.rotation);
 				Destroy(gameObject);
 			}
 		}
@@ -216,7 +216,7 @@ public class Asteroid : MonoBehaviour {
 			{
 				if (myExplosion && !planetHit)
 				{
-					Transform explosion = ((Transform)Instantiate(myExplosion,myT.position,myT.rotation));
+					Transform explosion = (Transform)Instantiate(myExplosion,myT.position,myT.rotation);
 					explosion.localScale = myT.localScale * 1.2f;
 					if (amLevel)
 					{
@@ -231,10 +231,10 @@ public class Asteroid : MonoBehaviour {
 					yield return new WaitForSeconds(0.1f);
 					for (int i = 0; i < numSmaller; i++)
 					{
-						Vector3 pos = (myT.position);
+						Vector3 pos = myT.position;
 						pos.x += UnityEngine.Random.Range(-5f,5f);
 						pos.z += UnityEngine.Random.Range(-5f,5f);
-						Transform ast = ((Transform)Instantiate(smallAsteroids,pos,UnityEngine.Quaternion.identity));
+						Transform ast = (Transform)Instantiate(smallAsteroids,pos,UnityEngine.Quaternion.identity);
 						ast.SendMessage("capSpeed",mySpeed);
 						// Each child adds one to the wave count and the parent removes one below,
 						// so a split nets numSmaller minus one.
@@ -243,12 +243,10 @@ public class Asteroid : MonoBehaviour {
 				}
 				else if (fragmentAsteroids && amLevel)
 				{
-					Transform fragment = (null);
-					Vector3 fragmentPos = (new Vector3());
-					fragmentPos = myT.position;
+					Vector3 fragmentPos = myT.position;
 					fragmentPos.x += UnityEngine.Random.Range(-5f,5f);
 					fragmentPos.z += UnityEngine.Random.Range(-5f,5f);
-					fragment = ((Transform)Instantiate(fragmentAsteroids,fragmentPos,UnityEngine.Quaternion.identity));
+					Transform fragment = (Transform)Instantiate(fragmentAsteroids,fragmentPos,UnityEngine.Quaternion.identity);
 					fragment.SendMessage("capSpeed",mySpeed);
 					LevelManager.instance.recalcWavePercentage(1);
 				}
@@ -266,16 +264,14 @@ public class Asteroid : MonoBehaviour {
 	}
 	public virtual IEnumerator spawnTrail ()
 	 {
-		Transform ast = (null);
-		Vector3 pos = (new Vector3());
 		// This loop runs until the object is destroyed.
 		while (true)
 		{
 			yield return new WaitForSeconds(UnityEngine.Random.Range(1f,3f));
-			pos = myT.position;
+			Vector3 pos = myT.position;
 			pos.x += UnityEngine.Random.Range(-5f,5f);
 			pos.z += UnityEngine.Random.Range(-5f,5f);
-			ast = ((Transform)Instantiate(fragmentAsteroids,pos,UnityEngine.Quaternion.identity));
+			Transform ast = (Transform)Instantiate(fragmentAsteroids,pos,UnityEngine.Quaternion.identity);
 			ast.SendMessage("capSpeed",mySpeed / 2);
 			// Fragments appear within 5 units of the boss, so they are kept from counting as hits
 			// on it.

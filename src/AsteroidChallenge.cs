@@ -13,7 +13,7 @@ public class AsteroidChallenge : MonoBehaviour
 
 	public float speeds;
 
-	private float[] colliderSizes = new float[] { (float)0.3, (float)0.66, (float)0.99, (float)1.33 };
+	private float[] colliderSizes = new float[] { 0.3f, 0.66f, 0.99f, 1.33f };
 
 	public int meshNum;
 
@@ -52,12 +52,9 @@ public class AsteroidChallenge : MonoBehaviour
 	public virtual void Awake()
 	{
 		myT = transform;
-		float a = (float)0;
-		Vector3 l = myT.position;
-		float t;
-		l.y = t = a;
-		Vector3 x;
-		myT.position = x = l;
+		Vector3 startPos = myT.position;
+		startPos.y = 0f;
+		myT.position = startPos;
 		myGlow.enabled = false;
 		meshNum = UnityEngine.Random.Range(0, asteroidMeshes.Length);
 		myMesh.mesh = myMeshGlow.mesh = asteroidMeshes[meshNum];
@@ -65,7 +62,7 @@ public class AsteroidChallenge : MonoBehaviour
 		speeds -= LevelManager.instance.wave_Speeds[LevelManager.instance.wave];
 		mySpeed = speeds;
 		LevelManager.instance.addAsteroidC(this);
-		name = "AC_" + ((int)(Time.frameCount - LevelManager.instance.frameCountOffset)).ToString();
+		name = "AC_" + (Time.frameCount - LevelManager.instance.frameCountOffset);
 	}
 
 	public virtual void setPathName(string path)
@@ -77,39 +74,36 @@ public class AsteroidChallenge : MonoBehaviour
 	{
 		// The upper bound gets a random 0.1 to 0.3 on top of speed, so capped asteroids do not all
 		// move in lockstep.
-		mySpeed = Mathf.Clamp(mySpeed, (float)0, (float)(speed + UnityEngine.Random.Range((float)0.1, (float)0.3)));
+		mySpeed = Mathf.Clamp(mySpeed, 0f, speed + UnityEngine.Random.Range(0.1f, 0.3f));
 	}
 
 	public virtual void afterLoad(float rot, int meshn, float speed)
 	{
 		meshNum = meshn;
 		myMesh.mesh = myMeshGlow.mesh = asteroidMeshes[meshNum];
-		float a = rot;
-		Vector3 l = myImage.eulerAngles;
-		float x;
-		l.y = x = a;
-		Vector3 y;
-		myImage.eulerAngles = y = l;
+		Vector3 angles = myImage.eulerAngles;
+		angles.y = rot;
+		myImage.eulerAngles = angles;
 		mySpeed = speed;
 	}
 
 	public virtual IEnumerator Start()
 	{
 		// amHit starts true, so rocket hits are ignored for the first 0.2 seconds after spawning.
-		yield return new WaitForSeconds((float)0.2);
+		yield return new WaitForSeconds(0.2f);
 		amHit = false;
 	}
 
 	public virtual void doUpdate()
 	{
 		// With no path set, the asteroid is destroyed on its first update.
-		if (!((double)myPercentage >= (double)1) && myPath != null)
+		if (myPercentage < 1 && myPath != null)
 		{
 			// Path progress runs from 0 to 1; at speed 1 and 60 fps each frame adds 0.0001, so the
 			// full path takes about 167 seconds.
-			myPercentage += Time.deltaTime * mySpeed * (float)0.006;
+			myPercentage += Time.deltaTime * mySpeed * 0.006f;
 			myT.position = iTween.PointOnPath(myPath, myPercentage);
-			myImage.Rotate(Vector3.up * mySpeed * (float)4 * Time.deltaTime);
+			myImage.Rotate(Vector3.up * mySpeed * 4f * Time.deltaTime);
 		}
 		else
 		{
@@ -120,11 +114,11 @@ public class AsteroidChallenge : MonoBehaviour
 	public virtual IEnumerator flash()
 	{
 		myGlow.enabled = true;
-		yield return new WaitForSeconds((float)0.15);
+		yield return new WaitForSeconds(0.15f);
 		myGlow.enabled = false;
-		yield return new WaitForSeconds((float)0.15);
+		yield return new WaitForSeconds(0.15f);
 		myGlow.enabled = true;
-		yield return new WaitForSeconds((float)0.15);
+		yield return new WaitForSeconds(0.15f);
 		myGlow.enabled = false;
 	}
 
@@ -145,45 +139,45 @@ public class AsteroidChallenge : MonoBehaviour
 			// from highest to lowest.
 			if (GameManager.totalAsteroids > 19999 && GameManager.totalAsteroids < 20005)
 			{
-				GameManager.inst.EarnAchievement("vg515844", (float)100);
+				GameManager.inst.EarnAchievement("vg515844", 100f);
 			}
 			else if (GameManager.totalAsteroids > 9999 && GameManager.totalAsteroids < 10005)
 			{
-				GameManager.inst.EarnAchievement("vg515834", (float)100);
+				GameManager.inst.EarnAchievement("vg515834", 100f);
 			}
 			else if (GameManager.totalAsteroids > 4999 && GameManager.totalAsteroids < 5005)
 			{
-				GameManager.inst.EarnAchievement("vg515824", (float)100);
+				GameManager.inst.EarnAchievement("vg515824", 100f);
 			}
 			else if (GameManager.totalAsteroids > 1999 && GameManager.totalAsteroids < 2005)
 			{
-				GameManager.inst.EarnAchievement("vg515314", (float)100);
+				GameManager.inst.EarnAchievement("vg515314", 100f);
 			}
 			else if (GameManager.totalAsteroids > 999 && GameManager.totalAsteroids < 1005)
 			{
-				GameManager.inst.EarnAchievement("vg515304", (float)100);
+				GameManager.inst.EarnAchievement("vg515304", 100f);
 			}
 			else if (GameManager.totalAsteroids > 499 && GameManager.totalAsteroids < 505)
 			{
-				GameManager.inst.EarnAchievement("vg515294", (float)100);
+				GameManager.inst.EarnAchievement("vg515294", 100f);
 			}
 			else if (GameManager.totalAsteroids > 249 && GameManager.totalAsteroids < 255)
 			{
-				GameManager.inst.EarnAchievement("vg515284", (float)100);
+				GameManager.inst.EarnAchievement("vg515284", 100f);
 			}
 			else if (GameManager.totalAsteroids > 99 && GameManager.totalAsteroids < 105)
 			{
-				GameManager.inst.EarnAchievement("vg515274", (float)100);
+				GameManager.inst.EarnAchievement("vg515274", 100f);
 			}
 			collision.SendMessage("bang", SendMessageOptions.DontRequireReceiver);
 			// The explosion is made only when a prefab is assigned and planetHit is false.
-			if ((bool)myExplosion && !planetHit)
+			if (myExplosion && !planetHit)
 			{
-				Transform a = (Transform)Instantiate(myExplosion, myT.position, myT.rotation);
+				Transform explosion = (Transform)Instantiate(myExplosion, myT.position, myT.rotation);
 				// The explosion is scaled to 1.2 times the asteroid, so it covers the asteroid's
 				// mesh.
-				a.localScale = myT.localScale * (float)1.2;
-				LevelManager.instance.SoundManager.playExplosion(UnityEngine.Random.Range(0, LevelManager.instance.SoundManager.Explosions.Length), UnityEngine.Random.Range((float)0.9, (float)1));
+				explosion.localScale = myT.localScale * 1.2f;
+				LevelManager.instance.SoundManager.playExplosion(UnityEngine.Random.Range(0, LevelManager.instance.SoundManager.Explosions.Length), UnityEngine.Random.Range(0.9f, 1f));
 			}
 			Object.Destroy(gameObject);
 		}

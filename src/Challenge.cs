@@ -22,7 +22,7 @@ public class Challenge : MonoBehaviour
 	{
 		spawnCountdown = spawnTime;
 		myPath = iTweenPath.GetPath(pathName);
-		LevelManager.instance.num_challenge_astroids = LevelManager.instance.num_challenge_astroids + numAsteroids;
+		LevelManager.instance.num_challenge_astroids += numAsteroids;
 		// The start total includes every challenge that has started so far.
 		LevelManager.instance.num_challenge_astroids_start = LevelManager.instance.num_challenge_astroids;
 	}
@@ -34,11 +34,11 @@ public class Challenge : MonoBehaviour
 		if (numAsteroids != 0 && !LevelManager.instance.helpPause)
 		{
 			spawnCountdown -= Time.deltaTime;
-			if (!((double)spawnCountdown >= (double)0))
+			if (spawnCountdown < 0)
 			{
 				// Each asteroid starts at the beginning of the path.
-				ast = (Transform)Instantiate(asteroids[UnityEngine.Random.Range(0, asteroids.Length)], iTween.PointOnPath(myPath, (float)0), Quaternion.identity);
-				ast.SendMessage("setPathName", (object)pathName);
+				ast = (Transform)Instantiate(asteroids[UnityEngine.Random.Range(0, asteroids.Length)], iTween.PointOnPath(myPath, 0f), Quaternion.identity);
+				ast.SendMessage("setPathName", pathName);
 				numAsteroids--;
 				if (numAsteroids == 0)
 				{

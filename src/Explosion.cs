@@ -9,18 +9,12 @@ public class Explosion : MonoBehaviour
 
 	public Mesh[] myMeshes;
 
-	public float delay;
-
-	public Explosion()
-	{
-		delay = (float)0.2;
-	}
+	public float delay = 0.2f;
 
 	public virtual IEnumerator Start()
 	{
-		int i;
 		// Index 0 is skipped, so the mesh assigned beforehand is shown first.
-		for (i = 1; i < myMeshes.Length; i++)
+		for (int i = 1; i < myMeshes.Length; i++)
 		{
 			yield return new WaitForSeconds(delay);
 			myMesh.mesh = myMeshes[i];

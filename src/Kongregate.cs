@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -41,8 +40,7 @@ public class Kongregate : MonoBehaviour
         isGuest = userId == 0;
         username = userInfoArray[1];
         gameAuthToken = userInfoArray[2];
-        // Sets GameManager's static playername by reflection.
-        typeof(GameManager).InvokeMember("playername", BindingFlags.SetField | BindingFlags.SetProperty | BindingFlags.Static | BindingFlags.Public, null, null, new object[] { username });
+        GameManager.playername = username;
         GameManager.userid = userId.ToString();
     }
 
@@ -50,7 +48,7 @@ public class Kongregate : MonoBehaviour
     {
         if (debug) 
         {
-            GUILayout.BeginArea(new Rect((float)(Screen.width / 2 - 256), (float)0, (float)256, (float)256));
+            GUILayout.BeginArea(new Rect(Screen.width / 2 - 256, 0, 256, 256));
             GUILayout.Label(isKongregate.ToString());
             GUILayout.Label(userId.ToString());
             GUILayout.Label(username);

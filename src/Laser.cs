@@ -15,8 +15,8 @@ public class Laser : MonoBehaviour
     public Transform myTR;
     public string myType;
     public Transform[] myLasers = null;
-    private float rocketFlicker;
-    private bool temp = true;
+    private float flightTime;
+    private bool stretching = true;
     private int loopCount;
     private Vector3 dir = Vector3.zero;
     private float rotSpeed = 25f;
@@ -70,7 +70,7 @@ public class Laser : MonoBehaviour
     {
         // Beam pieces stretch by 2 units per second, capped at 10, for the first 10 seconds of
         // flight only.
-        if (temp)
+        if (stretching)
         {
             loopCount = 0;
             for (; loopCount < myLasers.Length; loopCount++)
@@ -81,8 +81,8 @@ public class Laser : MonoBehaviour
             }
         }
 
-        rocketFlicker += Time.deltaTime;
-        if (rocketFlicker > 10f && temp) temp = false;
+        flightTime += Time.deltaTime;
+        if (flightTime > 10f && stretching) stretching = false;
         if (myTarget)
         {
             Quaternion _newRot = Quaternion.LookRotation(myTarget.position - myT.position);

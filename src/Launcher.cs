@@ -268,7 +268,7 @@ public class Launcher : MonoBehaviour {
 		// Bookkeeping and messages run on LevelManager so they outlive this object, which is
 		// destroyed at the end.
 		LevelManager.instance.num_launchers-=1;
-		LevelManager.instance.StartCoroutine(LevelManager.instance.showMessage(string.Format("Missile Silo Destroyed"),5,false));
+		LevelManager.instance.StartCoroutine(LevelManager.instance.showMessage("Missile Silo Destroyed",5,false));
 		myHotSpot.killTower();
 		if(GameManager.firstRubble)
 			LevelManager.instance.StartCoroutine(LevelManager.instance.showHelp("rubble"));
