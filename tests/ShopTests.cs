@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 15-19, 23 and 24: shop, icons, bonus craft, help, pause, music and sound, camera.</summary>
+/// <summary>Shop, icons, bonus craft, help, pause, music and sound, camera.</summary>
 public class ShopTests
 {
     static LevelManager L => LevelManager.instance;
@@ -36,7 +36,7 @@ public class ShopTests
 
     static string[] Slots() => L.shieldIcon.Select(t => t ? t.tag : "-").ToArray();
 
-    // Job 15
+    // Shop
     [Fact]
     public void ShopBuysAndSellsIconsWhileTheGameIsFrozen()
     {
@@ -144,7 +144,7 @@ public class ShopTests
         Assert.NotEqual(where, rock.position);
     }
 
-    // Job 16
+    // Icons
     [Fact]
     public void IconsTurnOnTheShieldAndArmANuke()
     {
@@ -219,7 +219,7 @@ public class ShopTests
         Assert.False(GameObject.Find("UberWeapon(Clone)"));
     }
 
-    // Job 17
+    // Bonus craft
     static GameObject Craft(int i, string name)
     {
         var root = (Transform)Object.Instantiate(L.specialItems[i], Vector3.zero, Quaternion.identity);
@@ -313,7 +313,7 @@ public class ShopTests
         Assert.False(ufo, "the UFO stayed after flying out");
     }
 
-    // Job 18
+    // Help
     [Fact]
     public void HelpShowsOnceAndAgainAfterReEnableHelp()
     {
@@ -356,7 +356,7 @@ public class ShopTests
         Assert.False(GameManager.firstShop);
     }
 
-    // Job 19
+    // Pause
     [Fact]
     public void EscapePausesAndResumes()
     {
@@ -389,7 +389,7 @@ public class ShopTests
         Assert.Equal(at, ufo.transform.localPosition);
     }
 
-    // Job 23
+    // Music and sound
     [Fact]
     public void MusicLoopsAndFadesBetweenScenesAndSoundOffSilencesAll()
     {
@@ -445,7 +445,7 @@ public class ShopTests
         Assert.Equal(1, PlayerPrefs.GetInt("opt_sound", 0));
     }
 
-    // Job 24
+    // Camera
     [Fact]
     public void CameraZoomsInFollowsTheMouseAndScrolls()
     {
